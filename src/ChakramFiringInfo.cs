@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ChakramFiringInfo {
+	public Vector3 Velocity;
+	public float Volume;
+}

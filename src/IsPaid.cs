@@ -1,0 +1,4 @@
+class IsPaid
+{
+    public static bool isPaid = false;
+}

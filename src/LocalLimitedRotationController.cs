@@ -1,0 +1,55 @@
+using UnityEngine;
+
+public class LocalLimitedRotationController : MonoBehaviour {
+
+    public Vector3[] MinRotation;
+    public Vector3[] MaxRotation;
+
+    public Vector3[] OffsetRotation;
+
+    public Transform[] ObjectsToRotate;
+
+    public TargetOperation[] Targets;
+	void Start () {
+	
+	}
+	
+	void FixedUpdate () {
+
+        for (int i = 0; i < ObjectsToRotate.Length; i++)
+        {
+
+            if (Targets[i] == TargetOperation.Max)
+            {
+                ObjectsToRotate[i].Rotate(OffsetRotation[i] * Time.deltaTime);
+                if (ObjectsToRotate[i].eulerAngles.x >= MaxRotation[i].x)
+                {
+                    if (ObjectsToRotate[i].eulerAngles.y >= MaxRotation[i].y)
+                    {
+                        if (ObjectsToRotate[i].eulerAngles.z >= MaxRotation[i].z)
+                        {
+                            Targets[i] = TargetOperation.Min;
+                        }
+                    }
+                }
+                
+            }
+            else
+            {
+                ObjectsToRotate[i].Rotate(-OffsetRotation[i] * Time.deltaTime);
+                if (ObjectsToRotate[i].eulerAngles.x <= MinRotation[i].x)
+                {
+                    if (ObjectsToRotate[i].eulerAngles.y <= MinRotation[i].y)
+                    {
+                        if (ObjectsToRotate[i].eulerAngles.z <= MinRotation[i].z)
+                        {
+                            Targets[i] = TargetOperation.Max;
+                        }
+                    }
+                }
+            }
+        }
+
+	}
+    public enum TargetOperation { Max, Min };
+}

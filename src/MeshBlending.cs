@@ -1,0 +1,48 @@
+/*
+ * SetMorhpingPoints walks the Node hierarchy depth-first, descending only into children that have
+ * children of their own.
+ */
+using UnityEngine;
+using System.Collections;
+
+public class MeshBlending : MonoBehaviour {
+
+	MeshFilter TargetFilter;
+	public SkinnedMeshRenderer TargetMesh;
+	ArrayList MophingPoints = new ArrayList();
+	public float EffectDistance = 0.2f;
+	
+	// Use this for initialization
+	void Start () {
+		
+	}
+	
+	void SetMorhpingPoints(Transform Node)
+	{
+		foreach(Transform child in Node)
+		{
+			if(child.childCount > 0)
+			{
+				SetMorhpingPoints(child);
+			}
+		}
+	}
+	
+	void Morphing()
+	{
+		
+	}
+	
+	void FixedUpdate()
+	{
+	}
+}
+
+/// <summary>
+/// Holds two Vector3 arrays per point.
+/// </summary>
+public class MorphingPoint
+{
+	Vector3[] Vertices;
+	Vector3[] Distances;
+}

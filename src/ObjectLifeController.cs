@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class ObjectLifeController : MonoBehaviour {
+    void FixedUpdate()
+    {
+        if (!audio.isPlaying) 
+        {
+            Destroy(gameObject);
+        }
+    }
+	
+}
