@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 
 public class ChakramController : MonoBehaviour {
-	public enum ChakramType {Main, Sub};
+	public enum ChakramType {Main, Sub, NotForAction};
 	public ChakramType Type;
 	public float Speed = 5000;
 	public float LevelLivingInterval = 12;

@@ -17,7 +17,7 @@ public class LineDrawController : MonoBehaviour
     {
     }
 
-    void FixedUpate()
+    void FixedUpdate()
     {
         if (TransformToFollow)
         {
@@ -36,7 +36,7 @@ public class LineDrawController : MonoBehaviour
         }
     }
 
-    public void StartFiring(GameObject Chakram)
+    public void ChakramFired(GameObject Chakram)
     {
         TransformToFollow = Chakram.transform;
         Line = GetComponent<LineRenderer>();

@@ -1,0 +1,85 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+public class MainMenuTests
+{
+    [Fact]
+    public void TappingALockedWorldVibratesAndShowsTheLockedParticles()
+    {
+        Play.NewSaves();
+        string output = Play.Run("MainMenu", "wait 1\ntap World2\nwait 1\n");
+        Assert.Contains("[vibrate]", output);
+        Assert.DoesNotContain("ButtonClick", output);
+        Assert.NotNull(GameObject.Find("LockedParticles(Clone)"));
+    }
+
+    [Fact]
+    public void DraggingTurnsTheRingThatSettlesFacingAWorldWithItsEffects()
+    {
+        Play.NewSaves();
+        Play.Run("MainMenu", "wait 1\ndrag World1 World2 0.3\nwait 6\n");
+        float angle = GameObject.Find("Worlds").transform.eulerAngles.y;
+        float step = 360f / 7;
+        float offset = Math.Abs(angle / step - (float)Math.Round(angle / step));
+        Assert.True(offset * step < 1.5f, "settled at " + angle);
+        Assert.True(angle > 1 && angle < 359, "the ring did not turn");
+        int facing = ((int)Math.Round(angle / step)) % 7 + 1;
+        Assert.True(GameObject.Find("World" + facing).transform.Find("Glow").particleSystem.enableEmission);
+    }
+
+    [Fact]
+    public void SettingsAreSwitchedSavedAndAppliedAtTheNextStart()
+    {
+        Play.NewSaves();
+        string output = Play.Run("MainMenu", "wait 1\ntap VibrationButton\nwait 1\ntap MediumQuality\nwait 1\ntap SoundButton\nwait 1\n");
+        Assert.Equal(0f, AudioListener.volume);
+        Assert.Equal(1, QualitySettings.GetQualityLevel());
+
+        output = Play.Run("MainMenu", "wait 1\n");
+        Assert.Equal(0f, AudioListener.volume);
+        Assert.True(GameObject.Find("VibrationOff").renderer.enabled);
+        Assert.False(GameObject.Find("VibrationOn").renderer.enabled);
+        Assert.True(GameObject.Find("MediumQualityCheck").renderer.enabled);
+        Assert.False(GameObject.Find("LowQualityCheck").renderer.enabled);
+
+        output = Play.Run("MainMenu", "wait 1\ntap VibrationButton\nwait 1\n");
+        Assert.Contains("[vibrate]", output);
+    }
+
+    [Fact]
+    public void MusicIsSwitchedOffAndStaysOffAtTheNextStart()
+    {
+        Play.NewSaves();
+        Play.Run("MainMenu", "wait 1\ntap MusicButton\nwait 1\n");
+        Assert.False(GameObject.Find("Music").audio.enabled);
+        Play.Run("MainMenu", "wait 1\n");
+        Assert.False(GameObject.Find("Music").audio.enabled);
+        Assert.False(GameObject.Find("Music").audio.isPlaying);
+    }
+
+    [Fact]
+    public void LinksOpenTheirPagesAfterTheButtonSound()
+    {
+        Play.NewSaves();
+        string output = Play.Run("MainMenu", "wait 1\ntap FaceBook\nwait 1\ntap RateMeButton\nwait 1\ntap RemoveAddButton\nwait 1\ntap Twitter_Button\nwait 1\n");
+        string[] lines = output.Split('\n');
+        int click = Array.FindIndex(lines, l => l.Contains("ButtonClick"));
+        int page = Array.FindIndex(lines, l => l.StartsWith("[url] https://www.facebook.com/pages/"));
+        Assert.True(click >= 0 && page > click);
+        Assert.Contains("[url] " + PremiumController.AndroidFreeLink, output);
+        Assert.Contains("[url] " + PremiumController.AndroidPaidLink, output);
+        Assert.Contains("[url] https://twitter.com/studio_example", output);
+    }
+
+    [Fact]
+    public void TheBackKeyShowsAnAdAndExits()
+    {
+        Play.NewSaves();
+        string output = Play.Run("MainMenu", "key Escape\ntap World1\n");
+        Assert.Contains("[ad] StartApp ad loaded", output);
+        Assert.Contains("[ad] StartApp ad shown before exit", output);
+        Assert.EndsWith("[quit]", output.Trim());
+        Assert.DoesNotContain("ButtonClick", output);
+    }
+}
