@@ -62,7 +62,9 @@ public class Host
                 Frame();
                 break;
             case "show":
-                Show(words.Length > 1 ? GameObject.Find(words[1]) : null);
+                GameObject root = words.Length > 1 ? GameObject.Find(words[1]) : null;
+                if (words.Length > 1 && root == null) Console.WriteLine("[host] nothing named " + words[1]);
+                else Show(root);
                 break;
             default:
                 Console.WriteLine("[host] unknown command: " + line);

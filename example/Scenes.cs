@@ -9,6 +9,7 @@ public static partial class Scenes
     public static void Register()
     {
         Engine.AddScene("MainMenu", MainMenu);
+        RegisterChakramGame();
     }
 
     // The ring of seven worlds around the controller, the settings and link buttons on layer 8,

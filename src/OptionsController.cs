@@ -334,7 +334,7 @@ public class OptionsController : MonoBehaviour
     public void NewChakramCreated()
     {
         StopCoroutine("ProcessUserActive");
-        StartCoroutine(ProcessUserActive());
+        StartCoroutine("ProcessUserActive");
     }
     private void ProcessWinningItem()
     {

@@ -5,6 +5,20 @@ using Xunit;
 public class MainMenuTests
 {
     [Fact]
+    public void TappingAnUnlockedWorldPlaysItsEffectsThenOpensIt()
+    {
+        Play.NewSaves();
+        using (Play.Session session = new Play.Session("MainMenu"))
+        {
+            string output = session.Type("wait 1\ntap World1\nwait 1\n");
+            Assert.Contains("[sound] Worlds: ButtonClick", output);
+            Assert.True(Camera.main.animation.isPlaying);
+            Assert.DoesNotContain("[scene] World1", output);
+            Assert.Contains("[scene] World1", session.Type("wait 1\n"));
+        }
+    }
+
+    [Fact]
     public void TappingALockedWorldVibratesAndShowsTheLockedParticles()
     {
         Play.NewSaves();

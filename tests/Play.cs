@@ -22,18 +22,66 @@ public static class Play
 
     public static string Run(string scene, string commands)
     {
-        TextWriter console = Console.Out;
-        StringWriter output = new StringWriter();
-        Console.SetOut(output);
-        try
+        using (Session session = new Session(scene))
         {
-            new Host(scene).Run(new StringReader(commands));
+            session.Type(commands);
+            return session.End();
         }
-        finally
+    }
+
+    // A start that is typed into step by step; Type returns what the game printed meanwhile.
+    public class Session : IDisposable
+    {
+        TextWriter Console0 = Console.Out;
+        StringWriter Output = new StringWriter();
+        Host Game;
+        int Read;
+
+        public Session(string scene)
         {
-            Console.SetOut(console);
+            Console.SetOut(Output);
+            Game = new Host(scene);
         }
-        return output.ToString();
+
+        public string Type(string commands)
+        {
+            foreach (string line in commands.Split('\n')) if (!Engine.QuitRequested) Game.Execute(line);
+            string all = Output.ToString(), fresh = all.Substring(Read);
+            Read = all.Length;
+            return fresh;
+        }
+
+        public string End()
+        {
+            Game.Run(new StringReader(""));
+            return Output.ToString();
+        }
+
+        public void Dispose() { Console.SetOut(Console0); }
+    }
+
+    // A swipe from the waiting chakram to a target, then the time the chakram takes to come back.
+    public static string Throw(string target, float seconds = 0.2f)
+    {
+        return "drag ChakramPosition " + target + " " + seconds.ToString(System.Globalization.CultureInfo.InvariantCulture) + "\nwait 5\n";
+    }
+
+    public static string Repeat(string commands, int times)
+    {
+        return string.Concat(System.Linq.Enumerable.Repeat(commands, times));
+    }
+
+    // The saved count of an options item, as the game reads it.
+    public static int ItemCount(int index)
+    {
+        return int.Parse(Encription.Decrypt(PlayerPrefs.GetString(Encription.Encrypt("IC" + index), Encription.Encrypt("0"))));
+    }
+
+    public static int Count(string output, string text)
+    {
+        int n = 0;
+        for (int at = output.IndexOf(text); at >= 0; at = output.IndexOf(text, at + text.Length)) n++;
+        return n;
     }
 
     // Saves a level's score the way the game does.

@@ -70,9 +70,14 @@ namespace UnityEngine
         // Makes the object and its children a prefab: out of the scene, never woken or updated.
         public static GameObject Prefab(GameObject g)
         {
-            foreach (GameObject o in Hierarchy(g)) { Objects.Remove(o); o.InScene = false; }
+            Unregister(g);
             Prefabs.Add(g);
             return g;
+        }
+
+        internal static void Unregister(GameObject g)
+        {
+            foreach (GameObject o in Hierarchy(g)) { Objects.Remove(o); o.InScene = false; }
         }
 
         public static void Pause(bool paused)
@@ -195,8 +200,20 @@ namespace UnityEngine
         {
             if (c.Awoken || c.Destroyed) return;
             c.Awoken = true;
+            if (c is MonoBehaviour) Serialize(c);
             if (c is MonoBehaviour) Invoke((MonoBehaviour)c, "Awake");
             else c.Wake();
+        }
+
+        // As Unity serializes them, a script's public arrays and strings are never null.
+        static void Serialize(Component c)
+        {
+            foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+            {
+                if (f.GetValue(c) != null || f.DeclaringType.Assembly == typeof(Engine).Assembly) continue;
+                if (f.FieldType.IsArray) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+                else if (f.FieldType == typeof(string)) f.SetValue(c, "");
+            }
         }
 
         // Destruction at the end of the frame, as in Unity.

@@ -350,6 +350,7 @@ namespace UnityEngine
                 if (Parent != null) Parent.Children.Remove(this);
                 Parent = value;
                 if (value != null) value.Children.Add(this);
+                if (value != null && !value.gameObject.InScene && gameObject.InScene) Engine.Unregister(gameObject);
                 position = p;
                 rotation = r;
             }
