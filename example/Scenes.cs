@@ -10,6 +10,7 @@ public static partial class Scenes
     {
         Engine.AddScene("MainMenu", MainMenu);
         RegisterChakramGame();
+        RegisterCharacter();
     }
 
     // The ring of seven worlds around the controller, the settings and link buttons on layer 8,

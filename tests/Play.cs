@@ -16,6 +16,7 @@ public static class Play
     {
         string path = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", path);
+        Environment.SetEnvironmentVariable("UNITY_MICROPHONE_WAV", null);
         IsPaid.isPaid = false;
         return path;
     }
@@ -82,6 +83,36 @@ public static class Play
         int n = 0;
         for (int at = output.IndexOf(text); at >= 0; at = output.IndexOf(text, at + text.Length)) n++;
         return n;
+    }
+
+    // What the room sounds like from the start: a 440 Hz tone from each start to each end second,
+    // silence elsewhere, 16 kHz mono, as the microphone's setting names it.
+    public static void Room(params float[] spans)
+    {
+        const int rate = 16000;
+        short[] samples = new short[rate * 40];
+        for (int k = 0; k + 1 < spans.Length; k += 2)
+            for (int i = (int)(spans[k] * rate); i < (int)(spans[k + 1] * rate); i++)
+                samples[i] = (short)(16000 * Math.Sin(2 * Math.PI * 440 * i / rate));
+        string file = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N") + ".wav");
+        Directory.CreateDirectory(Path.GetDirectoryName(file));
+        using (BinaryWriter w = new BinaryWriter(File.Create(file)))
+        {
+            w.Write(System.Text.Encoding.ASCII.GetBytes("RIFF"));
+            w.Write(36 + samples.Length * 2);
+            w.Write(System.Text.Encoding.ASCII.GetBytes("WAVEfmt "));
+            w.Write(16);
+            w.Write((short)1);
+            w.Write((short)1);
+            w.Write(rate);
+            w.Write(rate * 2);
+            w.Write((short)2);
+            w.Write((short)16);
+            w.Write(System.Text.Encoding.ASCII.GetBytes("data"));
+            w.Write(samples.Length * 2);
+            foreach (short v in samples) w.Write(v);
+        }
+        Environment.SetEnvironmentVariable("UNITY_MICROPHONE_WAV", file);
     }
 
     // Saves a level's score the way the game does.

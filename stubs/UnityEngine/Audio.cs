@@ -186,9 +186,7 @@ namespace UnityEngine
             foreach (AudioListener l in Engine.FindAll<AudioListener>())
             {
                 if (!l.enabled) continue;
-                foreach (MonoBehaviour b in l.gameObject.GetComponents<MonoBehaviour>())
-                    if (Engine.FindMethod(b.GetType(), "OnAudioFilterRead") != null)
-                        Engine.InvokeFilter(b, output);
+                foreach (MonoBehaviour b in l.gameObject.GetComponents<MonoBehaviour>()) Engine.InvokeFilter(b, output);
                 break;
             }
         }

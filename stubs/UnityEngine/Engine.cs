@@ -390,11 +390,17 @@ namespace UnityEngine
             return true;
         }
 
+        static Dictionary<Type, MethodInfo> Filters = new Dictionary<Type, MethodInfo>();
+
         internal static void InvokeFilter(MonoBehaviour b, float[] data)
         {
-            MethodInfo m = null;
-            foreach (MethodInfo c in b.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-                if (c.Name == "OnAudioFilterRead" && c.GetParameters().Length == 2) m = c;
+            MethodInfo m;
+            if (!Filters.TryGetValue(b.GetType(), out m))
+            {
+                foreach (MethodInfo c in b.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                    if (c.Name == "OnAudioFilterRead" && c.GetParameters().Length == 2) m = c;
+                Filters[b.GetType()] = m;
+            }
             try { if (m != null) m.Invoke(b, new object[] { data, 2 }); }
             catch (TargetInvocationException e) { Report(e.InnerException ?? e); }
         }

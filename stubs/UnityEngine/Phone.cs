@@ -27,6 +27,8 @@ namespace UnityEngine
 
         public T GetStatic<T>(string fieldName)
         {
+            // While the encoder runs, a poll takes a frame of real time, as it does on the phone.
+            if (fieldName == "IsRunning" && Running) Thread.Sleep(16);
             lock (Fields)
             {
                 object v;
@@ -34,6 +36,8 @@ namespace UnityEngine
                 return Fields.TryGetValue(fieldName, out v) ? (T)v : default(T);
             }
         }
+
+        bool Running { get { lock (Fields) return Fields.ContainsKey("IsRunning") && (bool)Fields["IsRunning"]; } }
 
         public void SetStatic<T>(string fieldName, T value)
         {
