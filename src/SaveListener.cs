@@ -70,7 +70,7 @@ public class SaveListener : MonoBehaviour
         RecordedSamples = new List<float>();
     }
 
-    private static void WriteWav(string Path, float[] Samples, int Channels, int Frequency)
+    internal static void WriteWav(string Path, float[] Samples, int Channels, int Frequency)
     {
         using (BinaryWriter Writer = new BinaryWriter(File.Create(Path)))
         {

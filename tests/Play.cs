@@ -90,28 +90,13 @@ public static class Play
     public static void Room(params float[] spans)
     {
         const int rate = 16000;
-        short[] samples = new short[rate * 40];
+        float[] samples = new float[rate * 40];
         for (int k = 0; k + 1 < spans.Length; k += 2)
             for (int i = (int)(spans[k] * rate); i < (int)(spans[k + 1] * rate); i++)
-                samples[i] = (short)(16000 * Math.Sin(2 * Math.PI * 440 * i / rate));
+                samples[i] = 0.5f * (float)Math.Sin(2 * Math.PI * 440 * i / rate);
         string file = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N") + ".wav");
         Directory.CreateDirectory(Path.GetDirectoryName(file));
-        using (BinaryWriter w = new BinaryWriter(File.Create(file)))
-        {
-            w.Write(System.Text.Encoding.ASCII.GetBytes("RIFF"));
-            w.Write(36 + samples.Length * 2);
-            w.Write(System.Text.Encoding.ASCII.GetBytes("WAVEfmt "));
-            w.Write(16);
-            w.Write((short)1);
-            w.Write((short)1);
-            w.Write(rate);
-            w.Write(rate * 2);
-            w.Write((short)2);
-            w.Write((short)16);
-            w.Write(System.Text.Encoding.ASCII.GetBytes("data"));
-            w.Write(samples.Length * 2);
-            foreach (short v in samples) w.Write(v);
-        }
+        SaveListener.WriteWav(file, samples, 1, rate);
         Environment.SetEnvironmentVariable("UNITY_MICROPHONE_WAV", file);
     }
 

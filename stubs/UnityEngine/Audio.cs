@@ -207,8 +207,6 @@ namespace UnityEngine
         static int RoomRate;
         static string RoomFile;
 
-        public static string[] devices { get { return new string[] { "Built-in Microphone" }; } }
-
         public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency)
         {
             AudioClip clip = AudioClip.Create("Microphone", lengthSec * frequency, 1, frequency, false, false);

@@ -22,7 +22,6 @@ namespace UnityEngine
         static List<string> SceneOrder = new List<string>();
         static string PendingLoad;
         static bool Building;
-        static List<GameObject> Prefabs = new List<GameObject>();
         static Dictionary<string, MethodInfo> Methods = new Dictionary<string, MethodInfo>();
         static double FixedAccumulator;
         internal static int FrameCount;
@@ -71,7 +70,6 @@ namespace UnityEngine
         public static GameObject Prefab(GameObject g)
         {
             Unregister(g);
-            Prefabs.Add(g);
             return g;
         }
 
@@ -91,7 +89,6 @@ namespace UnityEngine
             Objects.Clear();
             Coroutines.Clear();
             PendingDestroy.Clear();
-            Prefabs.Clear();
             Scenes.Clear();
             SceneOrder.Clear();
             PendingLoad = null;
@@ -470,7 +467,6 @@ namespace UnityEngine
                 return;
             }
             object y = c.Routine.Current;
-            c.Awaited = y as Coroutine;
             c.ResumeAt = y is WaitForSeconds ? Time.Now + ((WaitForSeconds)y).Seconds - 1e-6 : 0;
         }
 
@@ -480,7 +476,6 @@ namespace UnityEngine
             {
                 if (c.Done || !c.Owner || !c.Owner.gameObject.activeInHierarchy) { c.Done = true; continue; }
                 if (c.LastStepFrame == FrameCount || Time.Now < c.ResumeAt) continue;
-                if (c.Awaited != null && !c.Awaited.Done) continue;
                 c.LastStepFrame = FrameCount;
                 Step(c);
             }

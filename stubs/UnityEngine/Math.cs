@@ -170,7 +170,6 @@ namespace UnityEngine
         public static Color black { get { return new Color(0, 0, 0, 1); } }
         public static Color white { get { return new Color(1, 1, 1, 1); } }
         public static Color red { get { return new Color(1, 0, 0, 1); } }
-        public static Color green { get { return new Color(0, 1, 0, 1); } }
         public static Color yellow { get { return new Color(1, 0.92f, 0.016f, 1); } }
     }
 
@@ -195,9 +194,6 @@ namespace UnityEngine
         public static int Abs(int i) { return Math.Abs(i); }
         public static float Sign(float f) { return f >= 0 ? 1 : -1; }
         public static float Sin(float f) { return (float)Math.Sin(f); }
-        public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
-        public static float Min(float a, float b) { return a < b ? a : b; }
-        public static float Max(float a, float b) { return a > b ? a : b; }
         public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
         public static int Clamp(int v, int min, int max) { return v < min ? min : v > max ? max : v; }
         public static float Repeat(float t, float length) { return t - (float)Math.Floor(t / length) * length; }
@@ -206,7 +202,6 @@ namespace UnityEngine
             float d = Repeat(target - current, 360);
             return d > 180 ? d - 360 : d;
         }
-        public static int RoundToInt(float f) { return (int)Math.Round(f); }
     }
 
     public static class Random
@@ -215,6 +210,5 @@ namespace UnityEngine
         public static void InitState(int seed) { Source = new System.Random(seed); }
         public static float Range(float min, float max) { return min + (float)Source.NextDouble() * (max - min); }
         public static int Range(int min, int max) { return max <= min ? min : Source.Next(min, max); }
-        public static float value { get { return (float)Source.NextDouble(); } }
     }
 }

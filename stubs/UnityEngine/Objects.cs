@@ -148,8 +148,6 @@ namespace UnityEngine
         public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
         public Camera camera { get { return GetComponent<Camera>(); } }
 
-        public bool CompareTag(string t) { return tag == t; }
-
         public void SendMessage(string method) { Engine.Send(this, method, null, false, true); }
         public void SendMessage(string method, object value) { Engine.Send(this, method, value, true, true); }
         public void SendMessage(string method, SendMessageOptions options)
@@ -188,7 +186,6 @@ namespace UnityEngine
             foreach (GameObject g in Engine.ActiveObjects()) if (g.tag == tag) return g;
             return null;
         }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
             List<GameObject> l = new List<GameObject>();
@@ -221,7 +218,6 @@ namespace UnityEngine
         {
             return gameObject.GetComponentsInChildren<T>(includeInactive);
         }
-        public bool CompareTag(string t) { return gameObject.tag == t; }
 
         public void SendMessage(string method) { gameObject.SendMessage(method); }
         public void SendMessage(string method, object value) { gameObject.SendMessage(method, value); }
@@ -269,7 +265,6 @@ namespace UnityEngine
             return Engine.StartCoroutine(this, (IEnumerator)r, methodName);
         }
         public void StopCoroutine(string methodName) { Engine.StopCoroutine(this, methodName); }
-        public void StopAllCoroutines() { Engine.StopCoroutines(this); }
 
         internal override Component CloneFor(GameObject target, Func<object, object> remap)
         {
@@ -291,7 +286,6 @@ namespace UnityEngine
         internal IEnumerator Routine;
         internal string Name;
         internal double ResumeAt;
-        internal Coroutine Awaited;
         internal int LastStepFrame;
         internal bool Done;
     }
@@ -328,10 +322,7 @@ namespace UnityEngine
             set { LocalRot = Parent == null ? value : Quaternion.Inverse(Parent.rotation) * value; }
         }
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-        public Vector3 localEulerAngles { get { return LocalRot.eulerAngles; } set { LocalRot = Quaternion.Euler(value); } }
         public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
 
         public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
         public Vector3 InverseTransformPoint(Vector3 p)
@@ -360,13 +351,11 @@ namespace UnityEngine
             Parent = p;
             if (p != null) p.Children.Add(this);
         }
-        public Transform root { get { return Parent == null ? this : Parent.root; } }
 
         public void Rotate(Vector3 eulers) { LocalRot = LocalRot * Quaternion.Euler(eulers); }
         public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
 
         public int childCount { get { return Children.Count; } }
-        public Transform GetChild(int i) { return Children[i]; }
         public Transform Find(string path)
         {
             Transform t = this;

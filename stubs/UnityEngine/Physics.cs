@@ -69,8 +69,6 @@ namespace UnityEngine
         public bool convex;
     }
 
-    public class SphereCollider : Collider { }
-
     public class Rigidbody : Component
     {
         public Vector3 velocity = Vector3.zero;
@@ -94,7 +92,6 @@ namespace UnityEngine
         public Collider collider;
         public ContactPoint[] contacts;
         public Transform transform { get { return collider.transform; } }
-        public GameObject gameObject { get { return collider.gameObject; } }
         public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
     }
 
@@ -123,7 +120,6 @@ namespace UnityEngine
         }
 
         public static bool Raycast(Ray ray, out RaycastHit hit) { return Raycast(ray, out hit, Mathf.Infinity, DefaultRaycastLayers); }
-        public static bool Raycast(Ray ray, out RaycastHit hit, float distance) { return Raycast(ray, out hit, distance, DefaultRaycastLayers); }
         public static bool Raycast(Ray ray, out RaycastHit hit, float distance, int layerMask)
         {
             hit = new RaycastHit();

@@ -84,7 +84,6 @@ namespace UnityEngine
         public static float GetAxis(string axis)
         {
             if (axis == "Mouse X") return Mouse.x - PreviousMouse.x;
-            if (axis == "Mouse Y") return Mouse.y - PreviousMouse.y;
             return 0;
         }
 
@@ -101,7 +100,6 @@ namespace UnityEngine
                 return new Touch[] { t };
             }
         }
-        public static Touch GetTouch(int index) { return touches[index]; }
 
         // Host side: the state for the next frame.
         public static void SetMouse(Vector3 position, bool pressed)
@@ -221,8 +219,6 @@ namespace UnityEngine
             return Strings.TryGetValue(key, out v) ? v : defaultValue;
         }
         public static void SetString(string key, string value) { Load(); Ints.Remove(key); Strings[key] = value; }
-        public static bool HasKey(string key) { Load(); return Ints.ContainsKey(key) || Strings.ContainsKey(key); }
-        public static void DeleteAll() { Load(); Ints.Clear(); Strings.Clear(); }
 
         public static void Save()
         {
@@ -237,7 +233,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine("[log] " + message); }
-        public static void LogWarning(object message) { Console.WriteLine("[warning] " + message); }
         public static void LogError(object message) { Console.WriteLine("[error] " + message); }
     }
 

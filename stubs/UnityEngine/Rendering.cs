@@ -136,7 +136,6 @@ namespace UnityEngine
             get { if (Own == null) Own = new Material(Shader.Find("Diffuse")); return Own; }
             set { Own = value == null ? null : new Material(value); }
         }
-        public Material sharedMaterial { get { return material; } set { material = value; } }
 
         internal override Component CloneFor(GameObject target, Func<object, object> remap)
         {
@@ -226,7 +225,6 @@ namespace UnityEngine
             StartedAt = Time.Now;
             return true;
         }
-        public void Stop() { Current = null; }
         public bool isPlaying { get { return Current != null && Time.Now - StartedAt < Current.length; } }
         public bool IsPlaying(string name) { return isPlaying && Clips.ContainsKey(name) && Clips[name] == Current; }
 
@@ -267,7 +265,6 @@ namespace UnityEngine
         public void SetFloat(string name, float value) { Floats[name] = value; }
         public float GetFloat(string name) { float v; return Floats.TryGetValue(name, out v) ? v : 0; }
         public void SetBool(string name, bool value) { Bools[name] = value; }
-        public bool GetBool(string name) { bool v; return Bools.TryGetValue(name, out v) && v; }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) { return new AnimatorStateInfo { Name = Current }; }
 
         internal void Evaluate()
