@@ -82,6 +82,7 @@ public static partial class Scenes
         premium.AddComponent<PremiumController>();
         Build.Box("Escape", new Vector3(-3, -2, 0), new Vector3(2, 1, 0.2f), null, 8);
         Build.Box("GoPremium", new Vector3(3, -2, 0), new Vector3(2, 1, 0.2f), null, 8);
+        Build.Object("StartApp", Vector3.zero, null).AddComponent<StartAppBackPlugin>();
     }
 
     static string NextLevelId(int world, int level)

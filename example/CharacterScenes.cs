@@ -166,6 +166,8 @@ public static partial class Scenes
         quality.RenderCamera = recording;
         quality.LowRenderTexture = low;
         quality.HighRenderTexture = high;
+
+        Build.Object("StartApp", Vector3.zero, null).AddComponent<StartAppHomePlugin>();
     }
 }
 

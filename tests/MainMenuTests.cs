@@ -95,5 +95,13 @@ public class MainMenuTests
         Assert.Contains("[ad] StartApp ad shown before exit", output);
         Assert.EndsWith("[quit]", output.Trim());
         Assert.DoesNotContain("ButtonClick", output);
+
+        PremiumController.NextLevel = "1-2";
+        output = Play.Run("Premium", "wait 1\nkey Escape\nwait 20\n");
+        Assert.Contains("[ad] StartApp ad loaded", output);
+        Assert.EndsWith("[ad] StartApp ad shown before exit\n[quit]", output.Trim());
+        output = Play.Run("Standard", "wait 1\npause\nresume\n");
+        Assert.Contains("[ad] StartApp home ad\n", output);
+        Assert.Equal(2, Play.Count(output, "[ad] StartApp ad loaded"));
     }
 }
