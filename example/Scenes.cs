@@ -20,10 +20,7 @@ public static partial class Scenes
         Camera camera = Build.MainCamera(new Vector3(0, 0, -12));
         Build.Clip(camera.gameObject, "CameraZoom", 1.5f);
 
-        GameObject music = Build.Object("Music", Vector3.zero, null);
-        music.tag = Tags.GameManagerTag;
-        Build.Sound(music, "MenuMusic", 60, true, true);
-        music.AddComponent<OneInstanceController>();
+        Music("MenuMusic").AddComponent<OneInstanceController>();
 
         GameObject worlds = Build.Object("Worlds", Vector3.zero, null);
         Build.Sound(worlds, "ButtonClick", 0.3f, false, false);
