@@ -36,6 +36,7 @@ public static partial class Scenes
         menu.AddComponent<MeinMenu>();
         Build.Box("Loader", new Vector3(-2.5f, 0, 0), new Vector3(3, 2, 1), null, 0);
         Build.Box("MainMenu", new Vector3(2.5f, 0, 0), new Vector3(3, 2, 1), null, 0);
+        Build.Object("StartApp", Vector3.zero, null).AddComponent<StartAppBackAndHomePlugin>();
     }
 
     static AudioSource Voice(GameObject character, string clip)

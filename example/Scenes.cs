@@ -70,8 +70,6 @@ public static partial class Scenes
         social.AddComponent<MainMenuButtons>();
         Build.Box("FaceBook_Button", new Vector3(-5.2f, 1.6f, -6), new Vector3(0.8f, 0.8f, 0.2f), social.transform, 9);
         Build.Box("Twitter_Button", new Vector3(5.2f, 1.6f, -6), new Vector3(0.8f, 0.8f, 0.2f), social.transform, 9);
-
-        Build.Object("StartApp", Vector3.zero, null).AddComponent<StartAppBackAndHomePlugin>();
     }
 
     static Renderer Check(string name, Vector3 position)

@@ -22,8 +22,11 @@ public class ChakramGameTests
         Assert.Contains("[vibrate]", output);
         Assert.Contains("[sound] LevelsLoader: LevelClick\n[scene] 1-2", output);
 
-        output = Play.Run("World1", "wait 1\nkey Escape\nwait 1\n");
+        output = Play.Run("World1", "wait 1\nkey Escape\nwait 3\ntap World1\nwait 3\n");
         Assert.Contains("[scene] MainMenu", output);
+        Assert.DoesNotContain("[ad] StartApp ad shown before exit", output);
+        Assert.Contains("[sound] Worlds: ButtonClick", output.Substring(output.IndexOf("[scene] MainMenu")));
+        Assert.Contains("[scene] World1", output.Substring(output.IndexOf("[scene] MainMenu")));
     }
 
     [Fact]

@@ -90,11 +90,12 @@ public class MainMenuTests
     public void TheBackKeyShowsAnAdAndExits()
     {
         Play.NewSaves();
-        string output = Play.Run("MainMenu", "key Escape\ntap World1\n");
-        Assert.Contains("[ad] StartApp ad loaded", output);
-        Assert.Contains("[ad] StartApp ad shown before exit", output);
+        string output = Play.Run("MainMenu", "wait 1\nkey Escape\ntap World1\n");
         Assert.EndsWith("[quit]", output.Trim());
         Assert.DoesNotContain("ButtonClick", output);
+        output = Play.Run("Menu", "key Escape\ntap Loader\nwait 2\n");
+        Assert.Contains("[ad] StartApp ad loaded", output);
+        Assert.EndsWith("[ad] StartApp ad shown before exit\n[quit]", output.Trim());
 
         PremiumController.NextLevel = "1-2";
         output = Play.Run("Premium", "wait 1\nkey Escape\nwait 20\n");
