@@ -55,6 +55,8 @@ public static partial class Scenes
         Mix mix = mixer.AddComponent<Mix>();
         mix.AudioSourceRef = Build.Sound(Build.Object("MixPlayer", Vector3.zero, null), "Mixed", 1, false, false);
 
+        // Before the recording camera, so that the saved quality is set when ImageSeriesCreator starts.
+        GameObject settings = Build.Object("Settings", Vector3.zero, null);
         GameObject recorder = Build.Object("RecordingCamera", new Vector3(0, 1, -6), null);
         Camera recording = recorder.AddComponent<Camera>();
         recording.enabled = false;
@@ -151,7 +153,6 @@ public static partial class Scenes
             Build.Box(names[i], new Vector3(-2.5f + i, -1.6f, -3), new Vector3(0.8f, 0.4f, 0.1f), buttons.transform, 9);
         recordingButtons.PlayButton = GameObject.Find("Button-Play");
 
-        GameObject settings = Build.Object("Settings", Vector3.zero, null);
         Animator settingsAnim = settings.AddComponent<Animator>();
         settingsAnim.AddState(0, "off");
         settingsAnim.AddState(1, "on");

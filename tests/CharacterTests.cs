@@ -34,8 +34,12 @@ public class CharacterTests
         Assert.Contains("[sound] Settings: SettingsClick", output);
         Assert.Contains("[show] low: [UnCheck]\n[show] high: [Check]", output);
         Assert.Equal(640, GameObject.Find("RecordingCamera").camera.targetTexture.width);
-        Play.Run("Standard", "wait 1\n");
-        Assert.Equal(640, GameObject.Find("RecordingCamera").camera.targetTexture.width);
+        using (Play.Session session = new Play.Session("Standard"))
+        {
+            session.Type("wait 1\ntap Button-Record\nwait 4\ntap Button-Record\nwait 2\n");
+            Encode(session);
+            Assert.StartsWith("video,640,480\n", Probe(ImageSeriesCreator.GetVideoOutputPath()));
+        }
     }
 
     [Fact]
@@ -126,7 +130,7 @@ public class CharacterTests
 
     static string Probe(string video)
     {
-        ProcessStartInfo info = new ProcessStartInfo("ffprobe", "-v error -show_entries stream=codec_type:format=duration -of csv=p=0 \"" + video + "\"")
+        ProcessStartInfo info = new ProcessStartInfo("ffprobe", "-v error -show_entries stream=codec_type,width,height:format=duration -of csv=p=0 \"" + video + "\"")
         {
             RedirectStandardOutput = true,
             UseShellExecute = false
@@ -164,7 +168,7 @@ public class CharacterTests
             Assert.Contains("[movie] " + video, output);
             Assert.Contains("[share] " + video, output);
             string[] probe = Probe(video).Split(new char[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
-            Assert.Contains("video", probe);
+            Assert.Contains("video,320,240", probe);
             Assert.Contains("audio", probe);
             float length = float.Parse(probe[probe.Length - 1], System.Globalization.CultureInfo.InvariantCulture);
             Assert.InRange(length, SaveListener.PlayInterval() - 0.2f, SaveListener.PlayInterval() + 0.2f);
