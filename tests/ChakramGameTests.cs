@@ -51,7 +51,6 @@ public class ChakramGameTests
         for (int i = 1; i < 13; i++) after += Play.ItemCount(i);
         Assert.Equal(before + 2, after);
         string invited = output.Substring(output.LastIndexOf("[scene] World1"));
-        Assert.Contains("[sound] InvitationBonus: BonusItems", invited);
         Assert.Contains("[ad] an ad is shown", invited.Substring(invited.IndexOf("[url]")));
     }
 

@@ -52,6 +52,7 @@ public class MainMenuTests
 
         output = Play.Run("MainMenu", "wait 1\n");
         Assert.Equal(0f, AudioListener.volume);
+        Assert.DoesNotContain("[sound]", output);
         Assert.True(GameObject.Find("VibrationOff").renderer.enabled);
         Assert.False(GameObject.Find("VibrationOn").renderer.enabled);
         Assert.True(GameObject.Find("MediumQualityCheck").renderer.enabled);
@@ -59,6 +60,7 @@ public class MainMenuTests
 
         output = Play.Run("MainMenu", "wait 1\ntap VibrationButton\nwait 1\n");
         Assert.Contains("[vibrate]", output);
+        Assert.DoesNotContain("[sound]", output);
     }
 
     [Fact]
@@ -67,7 +69,10 @@ public class MainMenuTests
         Play.NewSaves();
         Play.Run("MainMenu", "wait 1\ntap MusicButton\nwait 1\n");
         Assert.False(GameObject.Find("Music").audio.enabled);
-        Play.Run("MainMenu", "wait 1\n");
+        string output = Play.Run("MainMenu", "wait 1\ntap World1\nwait 3\n");
+        Assert.Contains("[sound] Worlds: ButtonClick", output);
+        Assert.Contains("[scene] World1", output);
+        Assert.DoesNotContain("Music", output);
         Assert.False(GameObject.Find("Music").audio.enabled);
         Assert.False(GameObject.Find("Music").audio.isPlaying);
     }

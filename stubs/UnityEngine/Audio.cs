@@ -131,7 +131,8 @@ namespace UnityEngine
             public AudioClip Clip;
             public float Scale;
             public double Position;
-            public bool Finished, OneShot;
+            public bool Finished, OneShot, Heard;
+            public string What;
         }
 
         static List<Voice> Voices = new List<Voice>();
@@ -141,8 +142,7 @@ namespace UnityEngine
 
         internal static Voice Start(AudioSource source, AudioClip clip, float scale, string what)
         {
-            Console.WriteLine("[sound] " + what);
-            Voice v = new Voice { Source = source, Clip = clip, Scale = scale };
+            Voice v = new Voice { Source = source, Clip = clip, Scale = scale, What = what };
             Voices.Add(v);
             return v;
         }
@@ -166,6 +166,9 @@ namespace UnityEngine
                 bool loop = s != null && s.loop && !v.OneShot;
                 float length = v.Clip.length;
                 if (length <= 0) { v.Finished = true; continue; }
+                // A sound prints its line when it is first heard: in the mix with a gain above zero.
+                if (gain > 0 && !v.Heard) Console.WriteLine("[sound] " + v.What);
+                v.Heard |= gain > 0;
                 if (v.Clip.Data != null && gain != 0)
                     for (int k = 0; k < frames; k++)
                     {
