@@ -109,8 +109,6 @@ public static partial class Scenes
         CharacterPosition keep = position.AddComponent<CharacterPosition>();
         keep.Character = body.transform;
         keep.Choose = character.Choose;
-        // In the scene but switched off: its per-frame debug line would drown the output.
-        keep.enabled = false;
         GameObject shadow = Build.Visible("Shadow", new Vector3(0, -1, 0), null);
         shadow.AddComponent<SetPosition>().Target = character.Base;
 

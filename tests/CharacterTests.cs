@@ -120,6 +120,8 @@ public class CharacterTests
             Assert.Contains("[sound] Yahoo: Yahoo", session.Type("wait 2\ntap RightLeg\nwait 0.2\ntap RightLeg\nwait 0.2\n"));
             string output = session.Type("wait 3\ntap Body\nwait 1\n");
             Assert.Contains("[sound] FallAngryTalking: FallAngryTalking", output);
+            Assert.DoesNotContain("[log]", output);
+            Assert.Contains("[log] difference ", session.Errors.ToString());
             Assert.Contains("[sound] Birds: Birds", output);
             Assert.Contains("[sound] Ground: GroundHit", output);
             Assert.True(GameObject.Find("Birds").renderer.enabled);

@@ -35,12 +35,15 @@ public static class Play
     {
         TextWriter Console0 = Console.Out;
         StringWriter Output = new StringWriter();
+        TextWriter Errors0 = Console.Error;
+        public StringWriter Errors = new StringWriter();
         Host Game;
         int Read;
 
         public Session(string scene)
         {
             Console.SetOut(Output);
+            Console.SetError(Errors);
             Game = new Host(scene);
         }
 
@@ -58,7 +61,11 @@ public static class Play
             return Output.ToString();
         }
 
-        public void Dispose() { Console.SetOut(Console0); }
+        public void Dispose()
+        {
+            Console.SetOut(Console0);
+            Console.SetError(Errors0);
+        }
     }
 
     // A swipe from the waiting chakram to a target, then the time the chakram takes to come back.

@@ -1,7 +1,8 @@
 /*
  * A stand-in for Unity (not Unity): time, input, screen, application, saved preferences, logging
  * and the phone's handheld calls. What a player would see or hear and no screen shows here is
- * printed as one line on standard output.
+ * printed as one line on standard output; Debug's lines go to standard error, as on the phone
+ * they go to the device's log.
  */
 using System;
 using System.Collections.Generic;
@@ -232,8 +233,8 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static void Log(object message) { Console.WriteLine("[log] " + message); }
-        public static void LogError(object message) { Console.WriteLine("[error] " + message); }
+        public static void Log(object message) { Console.Error.WriteLine("[log] " + message); }
+        public static void LogError(object message) { Console.Error.WriteLine("[error] " + message); }
     }
 
     public static class Handheld
