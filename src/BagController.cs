@@ -168,12 +168,12 @@ public class BagController : MonoBehaviour {
 		{
 			if(renderer)
 			{
-				// Integer Random.Range excludes its upper bound, so index 0 or 1 is chosen.
-				renderer.material.mainTexture = HitTexture[Random.Range(0, 2)];
+				// Integer Random.Range excludes its upper bound, so any of the hit textures is chosen.
+				renderer.material.mainTexture = HitTexture[Random.Range(0, HitTexture.Length)];
 			}
 			else if (RendererInChild)
 			{
-				RendererInChild.material.mainTexture = HitTexture[Random.Range(0, 2)];
+				RendererInChild.material.mainTexture = HitTexture[Random.Range(0, HitTexture.Length)];
 			}
 		}
 	}

@@ -45,7 +45,8 @@ public class CataPultController : MonoBehaviour {
 			ThrowObject.rigidbody.AddForce(ThrowingDirection.forward * Random.Range (ThrowForceMin, ThrowForceMax));
 			ThrowObject.rigidbody.AddTorque(new Vector3(Random.Range (0f, 1f), Random.Range (0f, 1f), Random.Range (0f, 1f)) *
 			       				Random.Range (ThrowTorqueForceMin, ThrowTorqueForceMax));
-			Counter.text = Count.ToString ();
+			if(Counter)
+				Counter.text = Count.ToString ();
 			Count--;
 			yield return new WaitForSeconds (.5f);
 			audio.PlayOneShot(ResetPosition);

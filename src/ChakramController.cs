@@ -145,7 +145,7 @@ public class ChakramController : MonoBehaviour {
 	void ProcessInFiringArea(){
 		if (Vector3.Distance (ScreenChakramPosition, Input.mousePosition) >= ThrowSpanDistance &&
 		    StartMovingFinger) {
-			ThrowTimer += ThrowInterval;
+			ThrowTimer += Time.deltaTime;
 			if(ThrowTimer >= ThrowInterval){
 				ThrowingAverageSpeed = (ThrowingAverageSpeed + Vector3.Distance (TouchPreviousPosition, Input.mousePosition))/2;
 				ThrowTimer = 0;
@@ -254,7 +254,6 @@ public class ChakramController : MonoBehaviour {
 	}
 	void HandleChakram_Gravity_FreezeRotation(){
 		if (IsFired) {
-			HandleChakramLiving ();
 			if(ApplyGravityTimer <= ApplyGravityInterval ){
 				rigidbody.useGravity = false;
 				ApplyGravityTimer += Time.deltaTime;

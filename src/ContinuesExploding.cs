@@ -32,7 +32,10 @@ public class ContinuesExploding : MonoBehaviour {
             {
                 ExplosionsCount++;
                 if (ExplosionsCount > MaxExplosionsCount)
+                {
                     Destroy(this);
+                    return;
+                }
 
                 ExplosionTimer = ExplosionInterval;
                 if (ExplosionPref)

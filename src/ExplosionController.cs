@@ -43,9 +43,11 @@ public class ExplosionController : MonoBehaviour {
 	}
 	
 	void FixedUpdate () {
+        bool WasDone = Done;
+        Done = true;
         for (int i = 0; i < ParticlesNodes.Length; i++)
         {
-            if (!Done)
+            if (!WasDone)
             {
                 Intervals[i] -= Time.deltaTime;
                 if (Intervals[i] <= 0)
@@ -66,8 +68,6 @@ public class ExplosionController : MonoBehaviour {
                     }
                     else if (ParticlesNodes[i].particleSystem.time < ParticlesNodes[i].particleSystem.duration)
                         Done = false;
-                    else
-                        Done = true;
                 }
                 else// fly to target
                 {

@@ -22,11 +22,11 @@ public class LocalLimitedRotationController : MonoBehaviour {
             if (Targets[i] == TargetOperation.Max)
             {
                 ObjectsToRotate[i].Rotate(OffsetRotation[i] * Time.deltaTime);
-                if (ObjectsToRotate[i].eulerAngles.x >= MaxRotation[i].x)
+                if (Mathf.DeltaAngle(0, ObjectsToRotate[i].localEulerAngles.x) >= MaxRotation[i].x)
                 {
-                    if (ObjectsToRotate[i].eulerAngles.y >= MaxRotation[i].y)
+                    if (Mathf.DeltaAngle(0, ObjectsToRotate[i].localEulerAngles.y) >= MaxRotation[i].y)
                     {
-                        if (ObjectsToRotate[i].eulerAngles.z >= MaxRotation[i].z)
+                        if (Mathf.DeltaAngle(0, ObjectsToRotate[i].localEulerAngles.z) >= MaxRotation[i].z)
                         {
                             Targets[i] = TargetOperation.Min;
                         }
@@ -37,11 +37,11 @@ public class LocalLimitedRotationController : MonoBehaviour {
             else
             {
                 ObjectsToRotate[i].Rotate(-OffsetRotation[i] * Time.deltaTime);
-                if (ObjectsToRotate[i].eulerAngles.x <= MinRotation[i].x)
+                if (Mathf.DeltaAngle(0, ObjectsToRotate[i].localEulerAngles.x) <= MinRotation[i].x)
                 {
-                    if (ObjectsToRotate[i].eulerAngles.y <= MinRotation[i].y)
+                    if (Mathf.DeltaAngle(0, ObjectsToRotate[i].localEulerAngles.y) <= MinRotation[i].y)
                     {
-                        if (ObjectsToRotate[i].eulerAngles.z <= MinRotation[i].z)
+                        if (Mathf.DeltaAngle(0, ObjectsToRotate[i].localEulerAngles.z) <= MinRotation[i].z)
                         {
                             Targets[i] = TargetOperation.Max;
                         }

@@ -14,7 +14,7 @@ public class ParticlesSwitchController : MonoBehaviour {
 	public void Start () {
         if (PlayAutomatically)
         {
-            StartCoroutine(StartEffectCoroutine());
+            StartCoroutine("StartEffectCoroutine");
         }
 	}
     public void StartEffect()
@@ -24,7 +24,7 @@ public class ParticlesSwitchController : MonoBehaviour {
         {
             PlayAutomatically = true;
             StopCoroutine("StartEffectCoroutine");
-            StartCoroutine(StartEffectCoroutine());
+            StartCoroutine("StartEffectCoroutine");
         }
         else
         {

@@ -68,6 +68,41 @@ public class ChakramGameTests
     }
 
     [Fact]
+    public void ABagWithOneHitTextureShowsItAndBreaks()
+    {
+        Play.NewSaves();
+        using (Play.Session session = new Play.Session("1-1"))
+        {
+            Transform[] targets = new Transform[2];
+            for (int i = 0; i < 2; i++)
+            {
+                GameObject.Find("Bag" + (i + 1)).GetComponent<BagController>().HitTexture = new Texture[] { new Texture { name = "OnlyHit" } };
+                targets[i] = GameObject.Find("Bag" + (i + 1)).transform.Find(Tags.TargetTag);
+            }
+            Assert.Contains("[show] Bag1: [OnlyHit]", session.Type("wait 1\n" + Play.Throw("Bag1") + "show Bag1\n"));
+            session.Type(Play.Throw("Bag1") + Play.Throw("Bag2") + Play.Throw("Bag2"));
+            Assert.False(targets[0] || targets[1]);
+        }
+    }
+
+    [Fact]
+    public void AChakramIsReplacedOnlyAfterItsLivingInterval()
+    {
+        Play.NewSaves();
+        using (Play.Session session = new Play.Session("1-1"))
+        {
+            session.Type("wait 1\n");
+            ChakramController chakram = GameObject.Find("Chakram(Clone)").GetComponent<ChakramController>();
+            chakram.LevelMaxDistance = float.MaxValue;
+            session.Type("drag ChakramPosition Bag1 0.2\nwait 10\n");
+            Assert.True(chakram);
+            session.Type("wait 3\n");
+            Assert.False(chakram);
+            Assert.NotNull(GameObject.Find("Chakram(Clone)"));
+        }
+    }
+
+    [Fact]
     public void ASlowThrowScoresNormalPoints()
     {
         Play.NewSaves();

@@ -21,6 +21,15 @@ public class LevelTests
             Assert.Null(GameObject.Find("CataPult").transform.Find(Tags.TargetTag));
             Assert.Equal("0", GameObject.Find("StonesLeft").GetComponent<TextMesh>().text);
         }
+        using (Play.Session session = new Play.Session("2-1"))
+        {
+            // The level again, with its catapult's counter left out before the catapult starts.
+            Engine.LoadScene("2-1");
+            GameObject.Find("CataPult").GetComponent<CataPultController>().throwingObjectsCounter = null;
+            session.Type("wait 32\n");
+            Assert.Equal(500, Game.GetLevelPenltyBonus());
+            Assert.Null(GameObject.Find("CataPult").transform.Find(Tags.TargetTag));
+        }
     }
 
     [Fact]
@@ -86,6 +95,23 @@ public class LevelTests
     }
 
     [Fact]
+    public void EachRocketExplodesBeforeTheFireworksGo()
+    {
+        Play.NewSaves();
+        using (Play.Session session = new Play.Session("2-1"))
+        {
+            // Rockets whose bursts end before the other one has flown its random time.
+            foreach (GameObject rocket in GameObject.Find("Fireworks").GetComponent<ExplosionController>().ParticlesNodes)
+                rocket.particleSystem.duration = 0.1f;
+            string output = session.Type("wait 6.5\n");
+            Assert.Contains("[sound] Rocket0: RocketBang", output);
+            Assert.Contains("[sound] Rocket1: RocketBang", output);
+            session.Type("wait 4.5\n");
+            Assert.Null(GameObject.Find("Fireworks"));
+        }
+    }
+
+    [Fact]
     public void HitsRingBellsChangeTagsAndBlinkingItemsComeAndGo()
     {
         Play.NewSaves();
@@ -142,6 +168,27 @@ public class LevelTests
             Assert.Null(GameObject.Find("DesktopHint"));
             Assert.True(Play.Count(output, "[sound] Birds: Birds") >= 1);
             Assert.True(Play.Count(session.Type("wait 10\n"), "[sound] Birds: Birds") >= 2);
+        }
+    }
+
+    [Fact]
+    public void TheSwingKeepsToItsLimitsInItsOwnSpaceUnderATurnedParent()
+    {
+        Play.NewSaves();
+        using (Play.Session session = new Play.Session("2-1"))
+        {
+            GameObject.Find("Swing").transform.rotation = Quaternion.Euler(0, 0, 40);
+            GameObject.Find("Swing").GetComponent<LocalLimitedRotationController>().MinRotation[0].z = -20;
+            float low = 180, high = -180;
+            for (int i = 0; i < 120; i++)
+            {
+                session.Type("wait 0.1\n");
+                float z = Mathf.DeltaAngle(0, GameObject.Find("Seat").transform.localRotation.eulerAngles.z);
+                low = Math.Min(low, z);
+                high = Math.Max(high, z);
+            }
+            Assert.InRange(low, -21, -19);
+            Assert.InRange(high, 29, 31);
         }
     }
 

@@ -43,6 +43,30 @@ public class MainMenuTests
     }
 
     [Fact]
+    public void AGlowStartedAgainWhileItBlinksKeepsItsTiming()
+    {
+        Play.NewSaves();
+        using (Play.Session session = new Play.Session("MainMenu"))
+        {
+            session.Type("wait 1\ntap MusicButton\ntap MusicButton\ntap MusicButton\ntap MusicButton\n");
+            ParticleSystem glow = GameObject.Find("World1").transform.Find("Glow").particleSystem;
+            int frames = 0, runs = 0;
+            for (int i = 0; i < 600; i++)
+            {
+                Engine.Frame();
+                if (glow.enableEmission) frames++;
+                else if (frames > 0)
+                {
+                    // Each blink is on for at least 0.15 s; the first may have begun before.
+                    Assert.True(runs++ == 0 || frames >= 9, "on for " + frames + " frames");
+                    frames = 0;
+                }
+            }
+            Assert.True(runs > 10);
+        }
+    }
+
+    [Fact]
     public void SettingsAreSwitchedSavedAndAppliedAtTheNextStart()
     {
         Play.NewSaves();
