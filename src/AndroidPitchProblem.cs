@@ -13,7 +13,7 @@ public class AndroidPitchProblem : MonoBehaviour {
 		//and we dont need this script any more
 		audio.enabled = true;  
 		Destroy(this);
-		gameObject.SetActive(false);
+		enabled = false;
 		#endif
 	}
 

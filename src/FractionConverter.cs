@@ -17,11 +17,11 @@ public static class FractionConverter
         {
             double[] d = new double[maxIterations + 2];  // denominator
             d[1] = 1;
-            double h = num;              // hold divider
-            double h1 = 1;               // numerator
+            double h = Math.Abs(num);    // hold divider
+            double h1 = 0;               // numerator
             int i = 1;
             int integral = (int)num;
-            double sub = num - Convert.ToDouble(integral);
+            double sub = Math.Abs(num - Convert.ToDouble(integral));
             while (i < maxIterations && Math.Abs(h1 / d[i] - sub) > epsilon)
             {
                 i++;
@@ -30,6 +30,6 @@ public static class FractionConverter
                 h1 = (int)(sub * d[i] + 0.5);
             }
 
-            return String.Format((integral > 0 ? integral.ToString() + " " : string.Empty) + "{0}/{1}", h1.ToString(), d[i].ToString());
+            return String.Format((integral != 0 ? integral.ToString() + " " : num < 0 ? "-" : string.Empty) + "{0}/{1}", h1.ToString(), d[i].ToString());
         }
     }

@@ -246,7 +246,7 @@ public class MainCharacter : MonoBehaviour
     {
         yield return null;
         StartMicRecording();
-        long SamplesCount = (int)(TestSoundInterval * SamplesFrequency * audio.clip.channels);
+        long SamplesCount = (int)(TestSoundInterval * SamplesFrequency * (audio.clip != null ? audio.clip.channels : 1));
         for (; ; )
         {
 
@@ -400,7 +400,7 @@ public class MainCharacter : MonoBehaviour
                             }
                             else
                             {
-                                PlayingInerval = this.HighRecordedSoundInterval * (audio.pitch) + GetTrimDelay();
+                                PlayingInerval = this.HighRecordedSoundInterval / (audio.pitch) + GetTrimDelay();
                             }
                             if (LipsEllapsedInerval >= PlayingInerval)
                             {

@@ -69,7 +69,7 @@ public class Mix : MonoBehaviour
 
             }
             AudioSourceRef.clip.SetData(buffer, index);
-            index += size;
+            index += buffer.Length / AudioSourceRef.clip.channels;
 
             if (index >= AudioSourceRef.clip.samples - 1)
             {
@@ -87,6 +87,11 @@ public class Mix : MonoBehaviour
     {
         for (int i = 0; i < data.Length; i++)
             data[i] = data[i] * Mathf.Sin(value);
+        if (IsStart)
+        {
+            buffer = (float[])data.Clone();
+            hasNew = true;
+        }
     }
     void OnGUI()
     {

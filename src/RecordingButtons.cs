@@ -3,8 +3,8 @@
  * it. An Animator integer named by State shows each step. The first tap on Record starts frame and
  * sound recording, and a second tap moves to preview. After that, Make starts encoding. Each
  * frame, Update also refreshes the percentage, the countdown and the encoding result.
- * IsStateRecording, RecordButtonEnable and IsVideoMaking together decide which step may run, and
- * StartCancel resets them all.
+ * IsStateRecording, RecordButtonEnable, IsVideoMaking and IsEncoderStarted together decide which
+ * step may run, and StartCancel resets them all.
  */
 using UnityEngine;
 using System.Collections;
@@ -206,7 +206,7 @@ public class RecordingButtons : MonoBehaviour {
 				{
 					StartCancel();
 				}
-				else if(RayHit.transform.name==Button_Make){
+				else if(RayHit.transform.name==Button_Make&&!IsEncoderStarted){
 
 
 
@@ -501,9 +501,9 @@ public class RecordingButtons : MonoBehaviour {
 	void StartMakeVideo()
 	{
 		
-		// Runs only after a preview has set IsVideoMaking. The recording camera then shows the
+		// Runs once, after a preview has set IsVideoMaking. The recording camera then shows the
 		// scene while ImageSeriesCreator encodes, and the returned path is kept for sharing.
-		if(IsVideoMaking)
+		if(IsVideoMaking&&!IsEncoderStarted)
 		{
 			EnableRecordingCamera();
 			

@@ -72,6 +72,8 @@ public class CharacterTests
             Assert.True(signal > 0.5f, "signal " + signal);
             Assert.Equal(1.5f, GameObject.Find("Character").audio.pitch);
             Assert.True(State("standing"));
+            Assert.True(GameObject.Find("PitchFix").audio.enabled);
+            Assert.Equal(1.7f, GameObject.Find("PitchFix").audio.pitch);
         }
     }
 
@@ -184,8 +186,11 @@ public class CharacterTests
         Play.NewSaves();
         using (Play.Session session = new Play.Session("HD"))
         {
-            session.Type("wait 3\ntap Button-Record\nwait 20\ntap Button-Record\nwait 2\n");
+            session.Type("wait 3\ntap Button-Record\nwait 20\ntap Button-Record\nwait 2\ntap Button-Make\nwait 0.5\ntap Button-Make\nwait 3\n");
             string output = Encode(session);
+            output += session.Type("tap Button-Make\nwait 2\n");
+            Assert.Equal(1, Play.Count(output, "[gallery]"));
+            Assert.Equal(4, GameObject.Find("RecordingButtons").GetComponent<Animator>().GetInteger("State"));
             List<int> values = new List<int>();
             foreach (string line in output.Split('\n'))
                 if (line.StartsWith("[show] Progress: ") && line.EndsWith("%")) values.Add(int.Parse(line.Substring(17).TrimEnd('%')));
@@ -248,6 +253,17 @@ public class CharacterTests
         Assert.Contains("&message=" + Uri.EscapeDataString("Select your character") + "&redirect_uri=", output);
         Assert.Contains("[sound] MixPlayer: Mixed", output);
         Assert.Equal(MainCharacter.SamplesFrequency, AudioSettings.outputSampleRate);
+
+        Play.Room(4, 5.5f);
+        using (Play.Session session = new Play.Session("Standard"))
+        {
+            Mix mix = GameObject.Find("Main Camera").GetComponent<Mix>();
+            mix.StartRecording();
+            session.Type("wait 12\n");
+            float[] recorded = new float[mix.AudioSourceRef.clip.samples * mix.AudioSourceRef.clip.channels];
+            mix.AudioSourceRef.clip.GetData(recorded, 0);
+            Assert.Contains(recorded, s => s != 0);
+        }
     }
 
     [Fact]
@@ -258,6 +274,7 @@ public class CharacterTests
         Assert.Equal("1/3", FractionConverter.DoubleToFraction(1.0 / 3));
         Assert.Equal("2 5/7", FractionConverter.DoubleToFraction(2 + 5.0 / 7));
         Assert.Equal("1/3", FractionConverter.DoubleToFraction(0.3, 0.05));
+        Assert.Equal("2 0/1", FractionConverter.DoubleToFraction(2));
     }
 
     class AxisReader : MonoBehaviour
