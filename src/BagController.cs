@@ -154,7 +154,7 @@ public class BagController : MonoBehaviour {
 					this.rigidbody.isKinematic = false;
 					// With mass 1, HitAppliedForce 1 and a chakram velocity of (10,0,0), the force
 					// is (10,-500,0).
-					this.rigidbody.AddForce((Chakram.transform.rigidbody.velocity+Vector3.down*  ((this.rigidbody.mass*500)))*HitAppliedForce);
+					this.rigidbody.AddForce((Chakram.rigidbody.velocity+Vector3.down*  ((this.rigidbody.mass*500)))*HitAppliedForce);
  					GameManagerController GameManager = GameObject.FindGameObjectWithTag(Tags.GameManagerTag).GetComponent<GameManagerController>();
  					GameManager.StartFading(gameObject, StartFading, FadingInterval);
 				}

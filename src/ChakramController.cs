@@ -65,9 +65,9 @@ public class ChakramController : MonoBehaviour {
 	public bool EnableDirection;
 	int ChakramIndex = -1;
 	void Start () {
-		Screen.sleepTimeout = (int)SleepTimeout.NeverSleep ;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep ;
 		DefaultChakramPosition = GameObject.FindGameObjectWithTag(Tags.ChakramPositionTag).transform;
-		OriginalPosition = new Vector3 (transform.position.x, transform.position.y, transform.position.z);
+		OriginalPosition = transform.position;
 		UpdateAllowedArea ();
 		if (collider.GetType() == typeof(MeshCollider))
 			((MeshCollider)collider).convex = true;
@@ -182,7 +182,7 @@ public class ChakramController : MonoBehaviour {
 			}
 			ProcessInFiringArea ();
 			if (Input.GetMouseButtonUp(0)) {
-				if(EnableDirection ? EnableDirection : InFiringArea){
+				if(EnableDirection || InFiringArea){
 					float ThrowSpeed;
 					if(EnableDirection)
 						ThrowSpeed = Speed;

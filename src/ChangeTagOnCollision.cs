@@ -9,7 +9,7 @@ public class ChangeTagOnCollision : MonoBehaviour {
 	
 	}
 	void OnTriggerEnter(Collider c) {
-		Change (c.transform.transform.tag);
+		Change (c.transform.tag);
 	}
 	void OnCollisionEnter(Collision c) {
 		Change (c.transform.tag);

@@ -11,12 +11,12 @@ public class CollisionEffectController : MonoBehaviour {
 		StartEffect (c.transform.tag, c.contacts [0].point);
 	}
 	void OnTriggerEnter (Collider c) {
-		StartEffect (c.transform.transform.tag, c.transform.position);
+		StartEffect (c.transform.tag, c.transform.position);
 	}
 	void StartEffect(string tag, Vector3 point) {
 		if (tag == Tags.ChakramTag || tag == OtherTag) {
 			if(AudioClipPref == null){
-				if(!base.audio.isPlaying) base.audio.Play ();
+				if(!audio.isPlaying) audio.Play ();
 			}
 			else
 				Instantiate (AudioClipPref, point, Quaternion.identity);

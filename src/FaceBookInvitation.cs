@@ -111,7 +111,7 @@ public class FaceBookInvitation : MonoBehaviour
         int levelId = int.Parse(Application.loadedLevelName.Substring(5));
         int score = WorldsLevelsController.GetAchievedWorldScores(levelId);
         int requiredScores= WorldsLevelsController.GetWorldRequiredScores(levelId);
-        string message = Application.loadedLevelName + " Achieved scores (" + score + ") Progress : " + "(" + (int)(((float)(score)/(float)(requiredScores))*100) +"% ) ";
+        string message = Application.loadedLevelName + " Achieved scores (" + score + ") Progress : " + "(" + (int)(((float)score/requiredScores)*100) +"% ) ";
         FaceBookController.InviteFriendsWithMessage(message);
     }
 

@@ -145,7 +145,7 @@ public class GameManagerController : MonoBehaviour
                     {
                         Color C = R.material.color;
                         C.a = Alpha;
-                        R.renderer.material.color = C;
+                        R.material.color = C;
                     }
 
                     if (ObjectF.FadingIntervalTimer >= ObjectF.FadingInterval)

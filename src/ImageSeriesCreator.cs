@@ -317,7 +317,7 @@ public class ImageSeriesCreator : MonoBehaviour
 
     public static float StateRecordingProgress()
     {
-        return (float)CurrentFrameStateIndex / (float)(MaxPendingFrames);
+        return (float)CurrentFrameStateIndex / MaxPendingFrames;
     }
 
     public static int StateRecordingCurrentFrame()

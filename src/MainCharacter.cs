@@ -111,10 +111,10 @@ public class MainCharacter : MonoBehaviour
         yield return new WaitForSeconds(1);
         if (EnableIdleAnimations)
         {
-            StartCoroutine(("CharacterIdleCoroutine")); 
+            StartCoroutine("CharacterIdleCoroutine"); 
         }
-        StartCoroutine(("ChangeEyeCoroutine"));
-        StartCoroutine((SoundMainCoroutine));
+        StartCoroutine("ChangeEyeCoroutine");
+        StartCoroutine(SoundMainCoroutine);
         StartCoroutine("ShowAdsCoroutine");
         EnableUpdate = true;
     }
@@ -623,8 +623,7 @@ public class MainCharacter : MonoBehaviour
         }
         
         RaycastHit Hit;
-        bool HitEvent = false;
-        HitEvent = Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out Hit, float.PositiveInfinity, 1 << 8);
+        bool HitEvent = Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out Hit, float.PositiveInfinity, 1 << 8);
        if (Input.GetMouseButton(0) && IsIdleAnimationRunning == false && HitEvent )
             {
 
@@ -752,7 +751,7 @@ public class MainCharacter : MonoBehaviour
                 IsFalling = false;
                 ResetStanding();
                 StopRecordingCoroutine();
-                StartCoroutine((SoundMainCoroutine));
+                StartCoroutine(SoundMainCoroutine);
             }
         }
     }

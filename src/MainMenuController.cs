@@ -175,7 +175,7 @@ public class MainMenuController : MonoBehaviour
 
     public static void UpdateAudioSettings()
     {
-		if ((PlayerPrefs.GetInt(SoundSettingsKey, 1) == 1 ? false : true))
+		if (PlayerPrefs.GetInt(SoundSettingsKey, 1) != 1)
         {
             AudioListener.volume = 0;
         }
@@ -183,26 +183,26 @@ public class MainMenuController : MonoBehaviour
 
     public static void UpdateMusicSettings()
     {
-		if ((PlayerPrefs.GetInt(MusicSettingsKey, 1) == 1 ? false : true))
+		if (PlayerPrefs.GetInt(MusicSettingsKey, 1) != 1)
         {
-			((AudioSource)GameObject.FindGameObjectWithTag(Tags.GameManagerTag).audio).enabled = false;
+			GameObject.FindGameObjectWithTag(Tags.GameManagerTag).audio.enabled = false;
         }
     }
 
 
     private void DefaultInitializations()
     {
-        if ((PlayerPrefs.GetInt(SoundSettingsKey, 1) == 1 ? false : true))
+        if (PlayerPrefs.GetInt(SoundSettingsKey, 1) != 1)
         {
             AudioListener.volume = 0;
         }
-		if((PlayerPrefs.GetInt(MusicSettingsKey, 1) == 1 ? false : true)){
-			((AudioSource)GameObject.FindGameObjectWithTag(Tags.GameManagerTag).audio).enabled = false;
+		if(PlayerPrefs.GetInt(MusicSettingsKey, 1) != 1){
+			GameObject.FindGameObjectWithTag(Tags.GameManagerTag).audio.enabled = false;
 		}
 		
         SetSelectedQualityLevel(PlayerPrefs.GetInt(GraphicsSettingsKey, QualityNormalLevel));
 
-		SetVibration(PlayerPrefs.GetInt(VibrationSettingsKey, 1) == 1? true : false);
+		SetVibration(PlayerPrefs.GetInt(VibrationSettingsKey, 1) == 1);
 
     }
 
@@ -590,7 +590,7 @@ public class MainMenuController : MonoBehaviour
                     processRateMe();
                     break;
                 case Button.Vibration:
-                    SetVibration(PlayerPrefs.GetInt(VibrationSettingsKey, 1) ==1? false :true);
+                    SetVibration(PlayerPrefs.GetInt(VibrationSettingsKey, 1) !=1);
                     break;
                 case Button.HDGraphics:
                     SetSelectedQualityLevel(QualityHighLevel);
@@ -641,7 +641,7 @@ public class MainMenuController : MonoBehaviour
 
     private void SetVibration(bool IsOn)
     {
-        bool OldValue = PlayerPrefs.GetInt(VibrationSettingsKey, 1) == 1 ? true : false;
+        bool OldValue = PlayerPrefs.GetInt(VibrationSettingsKey, 1) == 1;
         PlayerPrefs.SetInt(VibrationSettingsKey, IsOn ? 1 : 0);
 
         if (IsOn != OldValue)
@@ -694,7 +694,7 @@ public class MainMenuController : MonoBehaviour
                 Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
                 if (Physics.Raycast(ray, out hit, Mathf.Infinity, 1 << 8))
                 {
-                    string name = ((Transform)hit.transform).name;
+                    string name = hit.transform.name;
                     if (name.IndexOf(World) >= 0)
                     {
                         if (WorldsLevelsController.IsWorldLocked(int.Parse(name.Substring(World.Length))))
@@ -704,7 +704,7 @@ public class MainMenuController : MonoBehaviour
                         }
                         else
                         {
-                            SelectedWorldName = ((Transform)hit.transform).name;
+                            SelectedWorldName = hit.transform.name;
                             IsWorldSelected = true;
                             Camera.main.animation.Play();
                             NovaRef.animation.Play();
@@ -787,7 +787,7 @@ public class MainMenuController : MonoBehaviour
 
 
         
-            bool NewValue = PlayerPrefs.GetInt(SoundSettingsKey, 1) == 1 ? false : true;
+            bool NewValue = PlayerPrefs.GetInt(SoundSettingsKey, 1) != 1;
             AudioListener.volume = NewValue ? 1 : 0;
             PlayerPrefs.SetInt(SoundSettingsKey, NewValue ? 1 : 0);
             PlayerPrefs.SetInt(MusicSettingsKeyEffect, NewValue ? PlayerPrefs.GetInt(MusicSettingsKey,1) : 0);
@@ -802,8 +802,8 @@ public class MainMenuController : MonoBehaviour
 		if (PlayerPrefs.GetInt(SoundSettingsKey, 1) == 1) {
 						
 		
-		    bool NewValue = PlayerPrefs.GetInt(MusicSettingsKey, 1) == 1 ? false : true;
-			((AudioSource)GameObject.FindGameObjectWithTag(Tags.GameManagerTag).audio).enabled = NewValue;
+		    bool NewValue = PlayerPrefs.GetInt(MusicSettingsKey, 1) != 1;
+			GameObject.FindGameObjectWithTag(Tags.GameManagerTag).audio.enabled = NewValue;
 		    PlayerPrefs.SetInt(MusicSettingsKey, NewValue ? 1 : 0);
             PlayerPrefs.SetInt(MusicSettingsKeyEffect, NewValue ? 1 : 0);
             RefreshAllEffects();
@@ -816,7 +816,7 @@ public class MainMenuController : MonoBehaviour
     {
         if (IsWorldSelected)
         {
-            if (!NovaRef.animation.isPlaying && !Camera.main.camera.animation.isPlaying)
+            if (!NovaRef.animation.isPlaying && !Camera.main.animation.isPlaying)
             {
                 Application.LoadLevel(SelectedWorldName);
             }

@@ -21,7 +21,7 @@ public class NewChakramScript : MonoBehaviour {
             {
               
 
-                if (((Transform)hit.transform).name == "NewChakram")
+                if (hit.transform.name == "NewChakram")
                 {
 
                     foreach (GameObject Chak in GameObject.FindGameObjectsWithTag(Tags.ChakramTag))

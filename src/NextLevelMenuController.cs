@@ -349,7 +349,7 @@ public class NextLevelMenuController : MonoBehaviour
     {
         int AchievedProgress = Mathf.Clamp((int)(WorldsLevelsController.GetLevelAchieveProgress(WorldNumber, LevelNumber) * 100.0f),0,100);
         AhcievedScoreRef.text = AchievedProgress + "%";
-        float RequiredProgress = (float)WorldsLevelsController.GetLevelRequiredScore(WorldNumber, LevelNumber) / (float) WorldsLevelsController.GetLevelMaxScore(WorldNumber, LevelNumber);
+        float RequiredProgress = (float)WorldsLevelsController.GetLevelRequiredScore(WorldNumber, LevelNumber) / WorldsLevelsController.GetLevelMaxScore(WorldNumber, LevelNumber);
         int RequieredScoreValue = Mathf.Clamp((int)(RequiredProgress * 100.0f),0,100);
         RequiredScoreRef.text = RequieredScoreValue + "%";
     }

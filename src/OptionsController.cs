@@ -101,7 +101,7 @@ public class OptionsController : MonoBehaviour
     {
         if (Input.GetMouseButtonDown(0))
         {
-            PressPosition = new Vector3(Input.mousePosition.x, Input.mousePosition.y, Input.mousePosition.z);
+            PressPosition = Input.mousePosition;
             IsMove = false;
         }
         if (Input.GetMouseButtonUp(0) && !IsMove)

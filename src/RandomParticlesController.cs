@@ -57,7 +57,7 @@ public class RandomParticlesController : MonoBehaviour {
 				for(int i=0;i<Particles.Length;i++)
 				{
 
-					Particles[i].enableEmission=(i==Random_Index)?true:false;
+					Particles[i].enableEmission=i==Random_Index;
 				}
 			}
 

@@ -44,7 +44,7 @@ public class WorldsLevelsController {
 		if (World>WorldsCount || Level>MaxWorldLevelsCount)
 			return 0;
 		
-		float value=(float)GetLevelAchievedScore(World,Level)/(float)WorldsLevelsMaxScores[World-1,Level-1];
+		float value=(float)GetLevelAchievedScore(World,Level)/WorldsLevelsMaxScores[World-1,Level-1];
 
 		return value>=1? 1:value;
 	}
@@ -98,7 +98,7 @@ public class WorldsLevelsController {
 	}
 	public static string GetWorldId(int worldId)
 	{
-		return WorldKey+""+worldId;
+		return WorldKey+worldId;
 	}
 	
 	public static string GetLevelId(int world,int level)
