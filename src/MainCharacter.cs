@@ -149,16 +149,16 @@ public class MainCharacter : MonoBehaviour
             {
                 AdSystem.showAdd();
             }
-            Screen.sleepTimeout = -1;
+            Screen.sleepTimeout = SleepTimeout.NeverSleep;
         }
     }
     void Start()
     {
         Speacker = audio;
-        Screen.sleepTimeout = -1;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
         AdSystem.InitializeAdds( StartAppApplicationId , StartAppDeveloperId );
 
-        Screen.sleepTimeout = -1;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
         anim = GetComponent<Animator>();
         DefaultPosition = transform.position;
         MinAverageDistance = Screen.dpi > 0 ? 0.15f * Screen.dpi : 24 ;

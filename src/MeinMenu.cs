@@ -17,8 +17,7 @@ public class MeinMenu : MonoBehaviour {
 	bool IsSelected;
 	// Use this for initialization
 	void Start () {
-		// -1 is Unity's never-sleep value, which keeps the screen lit in the menu.
-		Screen.sleepTimeout = -1;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		
 		previousPosition = Input.mousePosition;
 		

@@ -173,9 +173,8 @@ public class RecordingButtons : MonoBehaviour {
 
 			RaycastHit RayHit;
 			
-			// 8<<6 is 512, which equals 1<<9, so only layer 9 colliders are hit. Layer 9 is also
-			// kept in the main camera's culling mask.
-			bool IsCollide=Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition),out RayHit,Mathf.Infinity,(8<<6));
+			// Only layer 9 colliders are hit. Layer 9 is also kept in the main camera's culling mask.
+			bool IsCollide=Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition),out RayHit,Mathf.Infinity,(1<<9));
 			
 			if(IsCollide)
 			{

@@ -5,13 +5,13 @@ public class WorldsLevelsController {
 	private const int WorldsCount=7;
 	private const int MaxWorldLevelsCount=20;
 	//Worlds Levels counter
-	public static int[] WorldsLevelsCount = new int[7]{20,2,2,2,2,2,2}; 
+	public static int[] WorldsLevelsCount = new int[WorldsCount]{20,2,2,2,2,2,2}; 
 
 	// World required scores to open next World
-	public static int[] WorldsRequiredScores = new int[7]{21430,45440,31860,28400,35100,29500,27700}; 
+	public static int[] WorldsRequiredScores = new int[WorldsCount]{21430,45440,31860,28400,35100,29500,27700}; 
 
 	// Levels required scores to the next one
-	public static int[,] WorldsLevelsRequiredScores = new int[7,MaxWorldLevelsCount]{
+	public static int[,] WorldsLevelsRequiredScores = new int[WorldsCount,MaxWorldLevelsCount]{
 		{200,560,490,460,460,460,560,520,510,460,430,520,720,720,860,560,560,510,890,720},	
 		{780,1000,1210,1070,1070,460,460,600,600,1720,1000,800,1000,850,920,1000,800,1000,1720,1500},
 		{550,460,650,460,460,460,460,700,460,460,460,460,460,460,600,600,460,460,460,460},
@@ -21,7 +21,7 @@ public class WorldsLevelsController {
 		{610,610,610,610,610,800,700,900,900,700,900,900,900,900,900,700,1400,700,1500,800}};	
 	
 	// Maximum scores per level
-	public static int[,] WorldsLevelsMaxScores = new int[7,MaxWorldLevelsCount]{
+	public static int[,] WorldsLevelsMaxScores = new int[WorldsCount,MaxWorldLevelsCount]{
 		{1620,1560,1520,1890,1190,1520,1390,1260,1320,1300,920,1220,1140,1560,1560,860,860,1530,1030,860},	
 		{3410,3000,3030,2670,2670,3000,3000,3000,3000,2960,2550,2550,3000,3000,3000,3000,3000,2750,2960,2960},
 		{1820,1820,1800,1800,3500,3500,3000,3500,2500,2500,2260,2260,2500,2000,3000,2500,2500,2500,2500,2500},
