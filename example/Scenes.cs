@@ -53,7 +53,7 @@ public static partial class Scenes
         menu.LockedParticleSystem = Build.Prefab(Build.Object("LockedParticles", Vector3.zero, null));
         Build.Particles(menu.LockedParticleSystem, true);
 
-        string[] top = { MainMenuController.SoundButton, MainMenuController.MusciButton, MainMenuController.VibrationButton, MainMenuController.RateMeButton, MainMenuController.RemoveAddButton };
+        string[] top = { MainMenuController.SoundButton, MainMenuController.MusicButton, MainMenuController.VibrationButton, MainMenuController.RateMeButton, MainMenuController.RemoveAddButton };
         string[] bottom = { MainMenuController.NormalGraphics, MainMenuController.MediumGraphics, MainMenuController.HDGraphics, MainMenuController.FaceBookPageButton, MainMenuController.TwitterPageButton };
         for (int i = 0; i < 5; i++)
         {

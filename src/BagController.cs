@@ -23,7 +23,7 @@ public class BagController : MonoBehaviour {
 	public int BonusScore_3Hits = 100;
 	public float PowerScoreMagnitude = 95;
  	public int MaxHits = 2;
-	int ActuallHitsCount;
+	int ActualHitsCount;
 	public float HitAppliedForce = 1;
 	public Texture[] HitTexture; 
 	bool DoneOnGround;
@@ -45,10 +45,10 @@ public class BagController : MonoBehaviour {
 	/// <summary>
 	/// Static, so it is shared by every bag. Any bag's Start or NewChakramCreated zeroes it.
 	/// </summary>
-	static int HitedChainsCount = 0;
+	static int HitChainsCount = 0;
 	// Use this for initialization
 	void Start () {
-		HitedChainsCount = 0;	
+		HitChainsCount = 0;	
 	}
 	
 	// Update is called once per frame
@@ -130,7 +130,7 @@ public class BagController : MonoBehaviour {
   
 			// With MaxHits 2, the first hit raises the count to 1 and the bag stays. The second
 			// raises it to 2 and breaks the bag.
-			if(++ActuallHitsCount >= MaxHits)
+			if(++ActualHitsCount >= MaxHits)
 			{
 				Transform target = this.transform.FindChild(Tags.TargetTag);
 				if(target)
@@ -241,12 +241,12 @@ public class BagController : MonoBehaviour {
 		{
 			// Counts winning bags destroyed since the last reset. The second pays BonusScore_2Hits
 			// (50), the third pays BonusScore_3Hits (100), and later ones pay nothing.
-			HitedChainsCount++;
-			if(HitedChainsCount == 2)
+			HitChainsCount++;
+			if(HitChainsCount == 2)
 			{
 				GameObject.FindGameObjectWithTag(Tags.GameManagerTag).GetComponent<GameManagerController>().AddBonusScore(BonusScore_2Hits, Position);
 			}
-			else if(HitedChainsCount == 3)
+			else if(HitChainsCount == 3)
 			{
 				GameObject.FindGameObjectWithTag(Tags.GameManagerTag).GetComponent<GameManagerController>().AddBonusScore(BonusScore_3Hits, Position);
 			}
@@ -256,7 +256,7 @@ public class BagController : MonoBehaviour {
 	
 	public void NewChakramCreated()
 	{
-			HitedChainsCount = 0;
+			HitChainsCount = 0;
 	}
  	
 	void ProcessWinningItem(Vector3 HitPosition)

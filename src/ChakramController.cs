@@ -30,7 +30,7 @@ public class ChakramController : MonoBehaviour {
 	bool IsFired;
 	float AverageSpeed;
 	public Transform[] SubChakrams;
-	float CollisionSilienceTimer;
+	float CollisionSilenceTimer;
 	public float SubChakramsCollisionSilience = .5f;
 	public float SubPushFactor = .5f;
 	bool StartMovingFinger;
@@ -48,7 +48,7 @@ public class ChakramController : MonoBehaviour {
 	float ChakramRotationAudioDefault = 1;
 	float ChakramRotationLifeInterval;
 	bool IsChildrenFired;
-	bool IsDestroied;
+	bool IsDestroyed;
 	public GameObject FiringParticlesPref;
 	public GameObject Trail;
 	public GameObject ExplosionEffectPref;
@@ -243,13 +243,13 @@ public class ChakramController : MonoBehaviour {
 		BroadcastMessage ("ChakramFired", gameObject, SendMessageOptions.DontRequireReceiver);
 	}
 	void Reload () {
-		if (!IsDestroied) {
+		if (!IsDestroyed) {
 			if (Type == ChakramType.Main) {
 				GameObject GameManager = GameObject.FindGameObjectWithTag (Tags.GameManagerTag);
 				GameManager.GetComponent<GameManagerController> ().CreateChakram ();
 			}
 			Destroy (gameObject);
-			IsDestroied = true;
+			IsDestroyed = true;
 		}
 	}
 	void HandleChakram_Gravity_FreezeRotation(){
@@ -288,8 +288,8 @@ public class ChakramController : MonoBehaviour {
 	}
 	void ProcessColliderActivation(){
 		if(!collider.enabled) {
-			CollisionSilienceTimer += Time.deltaTime;
-			if(CollisionSilienceTimer >= SubChakramsCollisionSilience)
+			CollisionSilenceTimer += Time.deltaTime;
+			if(CollisionSilenceTimer >= SubChakramsCollisionSilience)
 				collider.enabled = true;
 		}
 	}
@@ -303,10 +303,10 @@ public class ChakramController : MonoBehaviour {
 		if (IsFired) {
 			ContactPoint Contact = collision.contacts[0];
 			Velocity = Vector3.Reflect (transform.forward, Contact.normal).normalized;
-			StartCollsionEffect ();
+			StartCollisionEffect ();
 		}
 	}
-	void StartCollsionEffect(){
+	void StartCollisionEffect(){
 		if(!IsStartEffects && ExplosionEffectPref){
 			IsStartEffects = true;
 			if(AnimationWithFlamingEffect !=null)
@@ -316,7 +316,7 @@ public class ChakramController : MonoBehaviour {
 		}
 	}
 	void OnTriggerEnter (Collider c) {
-		StartCollsionEffect ();
+		StartCollisionEffect ();
 	}
 	void ProcessMagnetoMode(){
 		if (EnableMagnetoMode) {

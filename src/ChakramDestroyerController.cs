@@ -41,8 +41,8 @@ public class ChakramDestroyerController : MonoBehaviour {
 	IEnumerator CreateNewChakram () {
 		yield return new WaitForSeconds(3);
 		if(GameObject.FindGameObjectWithTag(Tags.ChakramTag) == null && GameObject.FindGameObjectWithTag (Tags.OptionsTag) == null && GameObject.FindGameObjectWithTag (Tags.PauseMenuTag) == null){
-			GameObject GameManger = GameObject.FindGameObjectWithTag(Tags.GameManagerTag);
-			GameManger.GetComponent<GameManagerController>().CreateChakram();
+			GameObject GameManager = GameObject.FindGameObjectWithTag(Tags.GameManagerTag);
+			GameManager.GetComponent<GameManagerController>().CreateChakram();
 		}
 	}
 	

@@ -29,7 +29,7 @@ public class CollisionEffectController : MonoBehaviour {
 			if(PenaltyBonus > 0)
 			{
 				GameObject GameManager = GameObject.FindGameObjectWithTag (Tags.GameManagerTag);
-				GameManager.GetComponent<GameManagerController>().AddPnaltyBonus(PenaltyBonus,point);
+				GameManager.GetComponent<GameManagerController>().AddPenaltyBonus(PenaltyBonus,point);
 				SettingsController.Vibrate();
 			}
 		}

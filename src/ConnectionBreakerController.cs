@@ -14,7 +14,7 @@ public class ConnectionBreakerController : MonoBehaviour
 
 
     private ArrayList children = new ArrayList();
-    private static int HitedChainsCount = 0;
+    private static int HitChainsCount = 0;
     private  int NormalScore = 100;
     private  int PowerScore = 130;
     private  int BonusScore_2Hits = 100;
@@ -41,7 +41,7 @@ public class ConnectionBreakerController : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        HitedChainsCount = 0;
+        HitChainsCount = 0;
     }
 
     void FixedUpdate()
@@ -84,7 +84,7 @@ public class ConnectionBreakerController : MonoBehaviour
         }
     }
 
-    private void SetPhyiscs_RemoveTargets(Transform Child, Vector3 Force)
+    private void SetPhysics_RemoveTargets(Transform Child, Vector3 Force)
     {
         if (Child.tag == Tags.ConnectionPartTag)
         {
@@ -113,15 +113,15 @@ public class ConnectionBreakerController : MonoBehaviour
         }
 
     }
-    private void SetChildrenPhyiscs_RemoveTargets(Transform Root, Vector3 Force)
+    private void SetChildrenPhysics_RemoveTargets(Transform Root, Vector3 Force)
     {
 
         foreach (Transform child in Root)
         {
-            SetPhyiscs_RemoveTargets(child, Force);
+            SetPhysics_RemoveTargets(child, Force);
             if (child.childCount > 0)
             {
-                SetChildrenPhyiscs_RemoveTargets(child, Force);
+                SetChildrenPhysics_RemoveTargets(child, Force);
             }
         }
     }
@@ -148,14 +148,14 @@ public class ConnectionBreakerController : MonoBehaviour
                 foreach (Transform obj in ChildrenObjects)
                 {
 
-                    SetPhyiscs_RemoveTargets(obj, Velocity);
-                    SetChildrenPhyiscs_RemoveTargets(obj, Velocity);
+                    SetPhysics_RemoveTargets(obj, Velocity);
+                    SetChildrenPhysics_RemoveTargets(obj, Velocity);
 
                 }
             }
             else
             {
-                SetChildrenPhyiscs_RemoveTargets(transform, Velocity);
+                SetChildrenPhysics_RemoveTargets(transform, Velocity);
             }
 
             ReleaseConnectionPartsTransform();
@@ -186,18 +186,18 @@ public class ConnectionBreakerController : MonoBehaviour
        {
 
        
-           HitedChainsCount++;
+           HitChainsCount++;
 
 
-           if (HitedChainsCount == 2)
+           if (HitChainsCount == 2)
                GameObject.FindGameObjectWithTag(Tags.GameManagerTag).GetComponent<GameManagerController>().AddBonusScore(BonusScore_2Hits, Position);
-           else if (HitedChainsCount == 3)
+           else if (HitChainsCount == 3)
                GameObject.FindGameObjectWithTag(Tags.GameManagerTag).GetComponent<GameManagerController>().AddBonusScore(BonusScore_3Hits, Position);
        }
    }
    public void NewChakramCreated()
    {
-       HitedChainsCount = 0;
+       HitChainsCount = 0;
    }
 
    void ProcessWinningItem(Vector3 HitPosition)

@@ -14,14 +14,14 @@ public class FaceBookInvitation : MonoBehaviour
     bool AnotherInterval ;
     bool BonusClicked;
     public float BonusItemsCount = 2;
-    private static int EllapsedIntervals = 0;
+    private static int ElapsedIntervals = 0;
     // Use this for initialization
     void Start()
     {
 
         anim = GetComponent<Animator>();
         int WinningItemActiveIntervals = (int)(WinningItemController.runTimeActivePlayingInterval() / IvitationBonusInterval);
-        if ( WinningItemActiveIntervals > EllapsedIntervals)
+        if ( WinningItemActiveIntervals > ElapsedIntervals)
         {
             BonusEffectRef.SetActive(true);
             AnotherInterval = true;
@@ -77,7 +77,7 @@ public class FaceBookInvitation : MonoBehaviour
                     }
                     AnotherInterval = false;
                     hideAndMuteObject(BonusEffectRef);
-                    EllapsedIntervals = (int)(WinningItemController.runTimeActivePlayingInterval() / IvitationBonusInterval);
+                    ElapsedIntervals = (int)(WinningItemController.runTimeActivePlayingInterval() / IvitationBonusInterval);
                    if (!IsPaid.isPaid)
                     {
                        AdSystem.showAdd();

@@ -32,9 +32,9 @@ public class GameManagerController : MonoBehaviour
 
     private bool yes = false;
 
-    private int LevelFinalScore = 0, LevelBonusScore = 0, LevelPenltyScore = 0;
+    private int LevelFinalScore = 0, LevelBonusScore = 0, LevelPenaltyScore = 0;
 
-    private GameObject ChakramRef, FaildMenuRef;
+    private GameObject ChakramRef, FailedMenuRef;
 
     private static int ChakramScore = 200;
 
@@ -203,15 +203,15 @@ public class GameManagerController : MonoBehaviour
         ScoreValueC.AddValue(Position, BonusScore, BonusColor);
     }
 
-    public void AddPnaltyBonus(int Penlty, Vector3 Position)
+    public void AddPenaltyBonus(int Penalty, Vector3 Position)
     {
-        LevelPenltyScore += Penlty;
-        ScoreValueC.AddValue(Position, -Penlty, PenltyColor);
+        LevelPenaltyScore += Penalty;
+        ScoreValueC.AddValue(Position, -Penalty, PenltyColor);
     }
 
-    public int GetLevelPenltyBonus()
+    public int GetLevelPenaltyBonus()
     {
-        return LevelPenltyScore;
+        return LevelPenaltyScore;
     }
 
     public void CreateChakram()
@@ -240,9 +240,9 @@ public class GameManagerController : MonoBehaviour
     {
         IsDestroyed = true;
         Destroy_Options_Wind_SmallMenu();
-        FaildMenuRef = (GameObject)Instantiate(FaildMenuPref);
-        FaildMenuRef.GetComponent<NextLevelMenuController>().Set_Level_World_ID(WorldsLevelsController.GetLevelNumber(this.LevelId), WorldsLevelsController.GetWorldNumber(this.LevelId), this.NextLevelId);
-        FaildMenuRef.GetComponent<NextLevelMenuController>().SetAllowDestruction(false);
+        FailedMenuRef = (GameObject)Instantiate(FaildMenuPref);
+        FailedMenuRef.GetComponent<NextLevelMenuController>().Set_Level_World_ID(WorldsLevelsController.GetLevelNumber(this.LevelId), WorldsLevelsController.GetWorldNumber(this.LevelId), this.NextLevelId);
+        FailedMenuRef.GetComponent<NextLevelMenuController>().SetAllowDestruction(false);
     }
 
     private void Destroy_Options_Wind_SmallMenu()
@@ -260,7 +260,7 @@ public class GameManagerController : MonoBehaviour
 
     public int GetCalculatedLevelFinalScore()
     {
-        int FinalScore = LevelFinalScore + LevelBonusScore + GetReaminChakramsCount() * ChakramScore - LevelPenltyScore;
+        int FinalScore = LevelFinalScore + LevelBonusScore + GetRemainChakramsCount() * ChakramScore - LevelPenaltyScore;
         return FinalScore <= 0 ? 0 : FinalScore;
     }
 
@@ -331,12 +331,12 @@ public class GameManagerController : MonoBehaviour
         return LevelBonusScore;
     }
 
-    public int GetReaminChakramsCount()
+    public int GetRemainChakramsCount()
     {
         if (GetLevelScores() > this.MinScoreToCalculaeRemainChakrams)
         {
-            int ReamainChakrams = this.LevelStartChakramsCount - (LevelStartChakramsCount - this.ChakramsCount);
-            return ReamainChakrams >= 0 ? ReamainChakrams : 0;
+            int RemainChakrams = this.LevelStartChakramsCount - (LevelStartChakramsCount - this.ChakramsCount);
+            return RemainChakrams >= 0 ? RemainChakrams : 0;
         }
         else
             return 0;
@@ -344,7 +344,7 @@ public class GameManagerController : MonoBehaviour
 
     public bool IsPlaying()
     {
-        if (!PauseMenuRef && !FaildMenuRef)
+        if (!PauseMenuRef && !FailedMenuRef)
             return true;
         else
             return false;

@@ -13,7 +13,7 @@ public class MainMenuController : MonoBehaviour
     public static string FaceBookPageButton = "FaceBook";
     public static string TwitterPageButton = "Twitter";
     public static string ChallengButton = "ChallengButton";
-    public static string MusciButton = "MusicButton";
+    public static string MusicButton = "MusicButton";
     public static string RemoveAddButton = "RemoveAddButton";
     public static string MoreLevelsButton = "MoreLevelsButton";
     public static string VibrationButton = "VibrationButton";
@@ -47,17 +47,17 @@ public class MainMenuController : MonoBehaviour
     private string LockedBackground = "LockedBackground";
     private string UnLockedBackground = "UnLockedBackground";
 
-    private int FontSizeForLongTextLenth=68;
-    private int FontSizeForShotTextLength=85;
+    private int FontSizeForLongTextLength=68;
+    private int FontSizeForShortTextLength=85;
 
     private int DigitsCount = 5;
  
     
     public int WorldsCount = 7;
     private int ScreenHeight;
-    private int ScreenWidt;
+    private int ScreenWidth;
 
-    private float MaxSpandDistance = 6f;
+    private float MaxSpanDistance = 6f;
     private float MaxRotationSpeed  = 200f;
     private float MaxUpRotationSpeed = 400f;
 	private float SubtractionSpeed = 5f;
@@ -141,7 +141,7 @@ public class MainMenuController : MonoBehaviour
         PreviousMousePosition = Input.mousePosition;
 
 		if (Screen.dpi > 0) {
-			MaxSpandDistance = Screen.dpi * 0.05f;
+			MaxSpanDistance = Screen.dpi * 0.05f;
 		}
 
         TouchArea= Screen.dpi > 0 ? Screen.dpi * 0.2f : 32;
@@ -227,9 +227,9 @@ public class MainMenuController : MonoBehaviour
             }
             else
             {
-                float ScoresRaito = 1f * AchievedScores / RequiredScores;
-                ScoresRaito = ScoresRaito >= 1 ? 1 : ScoresRaito;
-                TextureIndex = (int)(ScoresRaito * (ScoresTextures.Length - 1));
+                float ScoresRatio = 1f * AchievedScores / RequiredScores;
+                ScoresRatio = ScoresRatio >= 1 ? 1 : ScoresRatio;
+                TextureIndex = (int)(ScoresRatio * (ScoresTextures.Length - 1));
                 TextureIndex = TextureIndex >= ScoresTextures.Length - 1 ? ScoresTextures.Length - 1 : TextureIndex;
                 TextureIndex = TextureIndex <= 0 ? 0 : TextureIndex;
 
@@ -241,7 +241,7 @@ public class MainMenuController : MonoBehaviour
                    
                 
                 int MaxTextLength = AchievedScores.ToString().Length >= RequiredScores.ToString().Length ? AchievedScores.ToString().Length : RequiredScores.ToString().Length;
-				ScoresText.fontSize= MaxTextLength >= DigitsCount ? FontSizeForLongTextLenth:FontSizeForShotTextLength;
+				ScoresText.fontSize= MaxTextLength >= DigitsCount ? FontSizeForLongTextLength:FontSizeForShortTextLength;
             }
 
 			
@@ -263,11 +263,11 @@ public class MainMenuController : MonoBehaviour
            ScreenHeight = Screen.height;
             if (Screen.width >= Screen.height)
             {
-				MaxSpandDistance = Screen.dpi > 0? Screen.dpi * 0.05f:10;
+				MaxSpanDistance = Screen.dpi > 0? Screen.dpi * 0.05f:10;
             }
             else
             {
-				MaxSpandDistance = Screen.dpi > 0? Screen.dpi * 0.05f:10;
+				MaxSpanDistance = Screen.dpi > 0? Screen.dpi * 0.05f:10;
             }
 
         }
@@ -328,7 +328,7 @@ public class MainMenuController : MonoBehaviour
          AverageMoveDistance =(AverageMoveDistance + Mathf.Abs(xDiff))/2;
 
 
-        DistanceFactor = AverageMoveDistance / MaxSpandDistance;
+        DistanceFactor = AverageMoveDistance / MaxSpanDistance;
         DistanceFactor = DistanceFactor >= 1 ? 1 : DistanceFactor;
         PositiveSignCount += xDiff >= 0 ? 1 : 0;
         NegativeSignCount += xDiff <= 0 ? 1 : 0;
@@ -720,7 +720,7 @@ public class MainMenuController : MonoBehaviour
 
                     }
 			
-               else if (name.IndexOf(MusciButton) >= 0)
+               else if (name.IndexOf(MusicButton) >= 0)
 	        {
               SwitchMusic();
 

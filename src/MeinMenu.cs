@@ -21,10 +21,10 @@ public class MeinMenu : MonoBehaviour {
 		
 		previousPosition = Input.mousePosition;
 		
-		float HalfCentimiter = 0.5f;
+		float HalfCentimeter = 0.5f;
 		// Half a centimetre in pixels, with 160 dpi assumed when the dpi is unknown, which gives
 		// 80.
-		MaxAverage = Screen.dpi > 0f ? Screen.dpi * HalfCentimiter : (160 * HalfCentimiter);
+		MaxAverage = Screen.dpi > 0f ? Screen.dpi * HalfCentimeter : (160 * HalfCentimeter);
 	}
 	
 	IEnumerator StartCor()

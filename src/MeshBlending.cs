@@ -1,5 +1,5 @@
 /*
- * SetMorhpingPoints walks the Node hierarchy depth-first, descending only into children that have
+ * SetMorphingPoints walks the Node hierarchy depth-first, descending only into children that have
  * children of their own.
  */
 using UnityEngine;
@@ -9,7 +9,7 @@ public class MeshBlending : MonoBehaviour {
 
 	MeshFilter TargetFilter;
 	public SkinnedMeshRenderer TargetMesh;
-	ArrayList MophingPoints = new ArrayList();
+	ArrayList MorphingPoints = new ArrayList();
 	public float EffectDistance = 0.2f;
 	
 	// Use this for initialization
@@ -17,13 +17,13 @@ public class MeshBlending : MonoBehaviour {
 		
 	}
 	
-	void SetMorhpingPoints(Transform Node)
+	void SetMorphingPoints(Transform Node)
 	{
 		foreach(Transform child in Node)
 		{
 			if(child.childCount > 0)
 			{
-				SetMorhpingPoints(child);
+				SetMorphingPoints(child);
 			}
 		}
 	}

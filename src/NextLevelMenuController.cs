@@ -27,7 +27,7 @@ public class NextLevelMenuController : MonoBehaviour
     public GameObject PenaltyEffectRef;
     private int RemainChakramsCounter = 0;
     private int ScoresCounter = 0;
-    private int TotalScoresCouner = 0;
+    private int TotalScoresCounter = 0;
     private int LevelPenaltyCounter = 0;
     private int LevelRemainChakrams;
     private int LevelScores;
@@ -43,7 +43,7 @@ public class NextLevelMenuController : MonoBehaviour
     private string NextLevelId;
     private bool TouchOutSide;
     public String DestructionAnimation = "Destruction";
-    private bool StarDestruction = false;
+    private bool StartDestruction = false;
     private bool IsNewRecord = false;
     public ParticleSystem NewRecrod;
     public GameObject NextButton;//after level achived scores then the texture will be reloaded
@@ -62,8 +62,8 @@ public class NextLevelMenuController : MonoBehaviour
         transform.localPosition = CameraLocalOffset;
         GameManager = GameObject.FindGameObjectWithTag(Tags.GameManagerTag).GetComponent<GameManagerController>();
         LevelScores = GameManager.GetLevelScores();
-        LevelPenalty = GameManager.GetLevelPenltyBonus();
-        LevelRemainChakrams = GameManager.GetReaminChakramsCount();
+        LevelPenalty = GameManager.GetLevelPenaltyBonus();
+        LevelRemainChakrams = GameManager.GetRemainChakramsCount();
         LevelTotalScores = GameManager.GetCalculatedLevelFinalScore();
         if (NextLevelMenu)
         {
@@ -101,19 +101,19 @@ public class NextLevelMenuController : MonoBehaviour
                     audio.Play();
                 }
             }
-            else if (hit.collider.name == OutSideArea && !StarDestruction && AllowDestruction)
+            else if (hit.collider.name == OutSideArea && !StartDestruction && AllowDestruction)
             {
                 audio.pitch = 0.5f;
                 audio.Play();
-                StarDestruction = true;
+                StartDestruction = true;
                 animation.Play(DestructionAnimation);
             }
         }
-        if (Input.GetKeyDown(KeyCode.Escape) && !StarDestruction && AllowDestruction)
+        if (Input.GetKeyDown(KeyCode.Escape) && !StartDestruction && AllowDestruction)
         {
             audio.pitch = 0.5f;
             audio.Play();
-            StarDestruction = true;
+            StartDestruction = true;
             animation.Play(DestructionAnimation);
         }
         //Next Event After Animation Destructed
@@ -176,7 +176,7 @@ public class NextLevelMenuController : MonoBehaviour
             }
         }
         //Process After Touch Outside And Animation Process Durining
-        if (StarDestruction && !animation.IsPlaying(DestructionAnimation) && !audio.isPlaying)
+        if (StartDestruction && !animation.IsPlaying(DestructionAnimation) && !audio.isPlaying)
         {
             Destroy(gameObject);
             GameObject.FindGameObjectWithTag(Tags.GameManagerTag).GetComponent<GameManagerController>().CreateChakram();
@@ -239,7 +239,7 @@ public class NextLevelMenuController : MonoBehaviour
             int Interval = 50;
             RemainChakramsCounter = RemainChakramsCounter + Interval;
             ScoresCounter = ScoresCounter + Interval;
-            TotalScoresCouner = TotalScoresCouner + Interval;
+            TotalScoresCounter = TotalScoresCounter + Interval;
             LevelPenaltyCounter = LevelPenaltyCounter + Interval;
             if (RemainChakramsCounter <= LevelRemainChakrams)
             {
@@ -273,9 +273,9 @@ public class NextLevelMenuController : MonoBehaviour
                 ScoresIsCalculated = true;
                 ScoresRef.GetComponent<TextMesh>().text = LevelScores.ToString();
             }
-            if (TotalScoresCouner <= LevelTotalScores)
+            if (TotalScoresCounter <= LevelTotalScores)
             {
-                TotalScoresRef.GetComponent<TextMesh>().text = TotalScoresCouner.ToString();
+                TotalScoresRef.GetComponent<TextMesh>().text = TotalScoresCounter.ToString();
                 TotalIsCalculated = false;
             }
             else
@@ -311,7 +311,7 @@ public class NextLevelMenuController : MonoBehaviour
                 }
                 TotalScoresRef.audio.Stop();
                 StartCalculating = false;
-                InititalizedAchievedAndRequiredValues();
+                InitializeAchievedAndRequiredValues();
             }
         }
         else
@@ -345,12 +345,12 @@ public class NextLevelMenuController : MonoBehaviour
     {
         IsNewRecord = true;
     }
-    private void InititalizedAchievedAndRequiredValues()
+    private void InitializeAchievedAndRequiredValues()
     {
         int AchievedProgress = Mathf.Clamp((int)(WorldsLevelsController.GetLevelAchieveProgress(WorldNumber, LevelNumber) * 100.0f),0,100);
         AhcievedScoreRef.text = AchievedProgress + "%";
         float RequiredProgress = (float)WorldsLevelsController.GetLevelRequiredScore(WorldNumber, LevelNumber) / WorldsLevelsController.GetLevelMaxScore(WorldNumber, LevelNumber);
-        int RequieredScoreValue = Mathf.Clamp((int)(RequiredProgress * 100.0f),0,100);
-        RequiredScoreRef.text = RequieredScoreValue + "%";
+        int RequiredScoreValue = Mathf.Clamp((int)(RequiredProgress * 100.0f),0,100);
+        RequiredScoreRef.text = RequiredScoreValue + "%";
     }
 }

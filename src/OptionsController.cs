@@ -34,7 +34,7 @@ public class OptionsController : MonoBehaviour
     private static string IndexKey = "IC";
     private static string InitializedKey = "Initialized";
     private bool UserActive = true;
-    private bool IsEllapsed = false;
+    private bool IsElapsed = false;
     public int MinWinningItemsCount = 4;
     void Start()
     {
@@ -340,7 +340,7 @@ public class OptionsController : MonoBehaviour
     {
         if (!IsMenuOpened && GameManager.IsPlaying() && UserActive)
         {
-            if (WinningItemController.IsNewIntervalElappsed() && !IsEllapsed)
+            if (WinningItemController.IsNewIntervalElapsed() && !IsElapsed)
             {
                 GameObject[] WinningItemsList = GameObject.FindGameObjectsWithTag(Tags.WinningItemTag);
                 if (WinningItemsList.Length >= MinWinningItemsCount)
@@ -348,13 +348,13 @@ public class OptionsController : MonoBehaviour
                     int Index = UnityEngine.Random.Range(0, WinningItemsList.Length);
                     WinningItemsList[Index].transform.parent.gameObject.BroadcastMessage("SelectedWinningItem", WinningItemsList[Index], SendMessageOptions.DontRequireReceiver);
                 }
-                IsEllapsed = true;
+                IsElapsed = true;
             }
-            if (WinningItemController.IsNewPlusBonusEllapsed())
+            if (WinningItemController.IsNewPlusBonusElapsed())
             {
                 for (int i = 0; i < 5; i++)
                 {
-                    AddRandomItemWithIntervalAcknolegment();
+                    AddRandomItemWithIntervalAcknowledgment();
                 }
                 PlusBonus.animation.Play();
                 PlusBonus.audio.Play();
@@ -371,19 +371,19 @@ public class OptionsController : MonoBehaviour
         PlayerPrefs.SetString(KeyEncrypted, Encription.Encrypt((CurrentCount + 1).ToString()));
     }
 
-    public void AddRandomItemWithIntervalAcknolegment()
+    public void AddRandomItemWithIntervalAcknowledgment()
     {
         AddRandomItem();
-        WinningItemController.IntervalEllapsed();
+        WinningItemController.IntervalElapsed();
     }
     public void GotWinningItem()
     {
-        AddRandomItemWithIntervalAcknolegment();
-        IsEllapsed = false;
+        AddRandomItemWithIntervalAcknowledgment();
+        IsElapsed = false;
     }
     public void LostWinningItem()
     {
-        WinningItemController.IntervalEllapsed();
-        IsEllapsed = false;
+        WinningItemController.IntervalElapsed();
+        IsElapsed = false;
     }
 }

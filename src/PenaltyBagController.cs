@@ -14,7 +14,7 @@ public class PenaltyBagController : MonoBehaviour {
     {
         if (c.transform.tag == Tags.ChakramTag)
         {
-            gameManagerController.AddPnaltyBonus(PenltyScore, c.transform.position);
+            gameManagerController.AddPenaltyBonus(PenltyScore, c.transform.position);
             if (audio && !audio.isPlaying) audio.Play();
             StartEffect(c.transform.position);
             if (HitRenderer)

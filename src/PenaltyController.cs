@@ -21,7 +21,7 @@ public class PenaltyController : MonoBehaviour {
 		if(c.transform.tag==Tags.ThrowingObjectTag)
 		{
 			
-			gameManagerController.AddPnaltyBonus(PenltyScore,c.transform.position);
+			gameManagerController.AddPenaltyBonus(PenltyScore,c.transform.position);
 			
 			if(audio)
 				if(!audio.isPlaying)

@@ -34,29 +34,29 @@ public class PositionResolutionController : MonoBehaviour {
 			ScreenWidth   =Screen.width;
 			ScreenHeight  =Screen.height;
 			
-			float Co=Camera.main.aspect;
+			float Aspect=Camera.main.aspect;
 			
 			// Thresholds are tested from widest down. An aspect of 1.55 fails 16:9 and 16:10 but
 			// passes 3:2. 4:3 (1.333) is tested before 5:4 (1.25) because it is larger. Anything
 			// below 1.25 also falls back to the 5:4 position.
-			if(Co>=HD_16_9_Resolution)
+			if(Aspect>=HD_16_9_Resolution)
 			{
 				transform.position=HD_16_9_Position.position;
 			}
-			else if(Co>=HD_16_10_Resolution)
+			else if(Aspect>=HD_16_10_Resolution)
 			{
 				transform.position=HD_16_10_Position.position;
 			}
-			else if(Co>=Normal_3_2_Resolution)
+			else if(Aspect>=Normal_3_2_Resolution)
 			{
 				transform.position=Normal_3_2_Position.position;
 			}
-			else if(Co>=Normal_4_3_Resolution)
+			else if(Aspect>=Normal_4_3_Resolution)
 			{
 				
 				transform.position=Normal_4_3_Position.position;
 			}
-			else if(Co>=Normal_5_4_Resolution)
+			else if(Aspect>=Normal_5_4_Resolution)
 			{
 				
 				transform.position=Normal_5_4_Position.position;

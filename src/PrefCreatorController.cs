@@ -18,11 +18,11 @@ public class PrefCreatorController : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 
-		StartCoroutine("StartCoroutine");
+		StartCoroutine("CreatePrefabsCoroutine");
 	
 	}
 
-	IEnumerator StartCoroutine()
+	IEnumerator CreatePrefabsCoroutine()
 	{
 		for (int i=0; i<TimeLine.Length; i++) 
 		{

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class WinningItemController
 {
-	private static int ElappsedIntervals;
+	private static int ElapsedIntervals;
 
 	private static float FreeInterval = 120f;
 	private static float PaidInterval =30f;
@@ -25,13 +25,13 @@ public class WinningItemController
 	{
 		return RealtimeSinceStartup;
 	}
-	public static bool IsNewIntervalElappsed()
+	public static bool IsNewIntervalElapsed()
 	{
 		RealtimeSinceStartup+=Time.deltaTime;
 		int Realtime=(int)(RealtimeSinceStartup/(IsPaid.isPaid? PaidInterval:FreeInterval));
 		
 		
-		if(Realtime>ElappsedIntervals)
+		if(Realtime>ElapsedIntervals)
 		{
 			return true;
 		}
@@ -39,13 +39,13 @@ public class WinningItemController
 		return false;
 	}
 	
-	public static void IntervalEllapsed()
+	public static void IntervalElapsed()
 	{
-		ElappsedIntervals=(int)(RealtimeSinceStartup/(IsPaid.isPaid? PaidInterval:FreeInterval));
+		ElapsedIntervals=(int)(RealtimeSinceStartup/(IsPaid.isPaid? PaidInterval:FreeInterval));
 	}
 	
 	
-	public static bool IsNewPlusBonusEllapsed()
+	public static bool IsNewPlusBonusElapsed()
 	{
 		PlusBonusTimer+=Time.deltaTime;
 		
@@ -74,7 +74,7 @@ public class WinningItemController
 		int Realtime=(int)(PlusBonusTimer/(IsPaid.isPaid? PaidPlusBonusInterval:FreePlusBonusInterval));
 		
 		
-		if(Realtime>ElappsedIntervals)
+		if(Realtime>ElapsedIntervals)
 		{
 			return true;
 		}

@@ -15,9 +15,9 @@ public class LevelTests
             string output = session.Type("wait 12\n");
             Assert.Contains("[sound] CataPult: CataPultThrow", output);
             Assert.Contains("[sound] PenaltyZone: Penalty", output);
-            Assert.True(Game.GetLevelPenltyBonus() >= 250);
+            Assert.True(Game.GetLevelPenaltyBonus() >= 250);
             session.Type("wait 20\nshow StonesCounter\n");
-            Assert.Equal(500, Game.GetLevelPenltyBonus());
+            Assert.Equal(500, Game.GetLevelPenaltyBonus());
             Assert.Null(GameObject.Find("CataPult").transform.Find(Tags.TargetTag));
             Assert.Equal("0", GameObject.Find("StonesLeft").GetComponent<TextMesh>().text);
         }
@@ -27,7 +27,7 @@ public class LevelTests
             Engine.LoadScene("2-1");
             GameObject.Find("CataPult").GetComponent<CataPultController>().throwingObjectsCounter = null;
             session.Type("wait 32\n");
-            Assert.Equal(500, Game.GetLevelPenltyBonus());
+            Assert.Equal(500, Game.GetLevelPenaltyBonus());
             Assert.Null(GameObject.Find("CataPult").transform.Find(Tags.TargetTag));
         }
     }
@@ -41,7 +41,7 @@ public class LevelTests
             string output = session.Type("wait 1\ndrag ChakramPosition PenaltyBag 0.2\nwait 0.5\nshow ScoreValue(Clone)\nshow PenaltyBag\n");
             Assert.Contains("[show] ScoreValue(Clone): -200", output);
             Assert.Contains("[show] PenaltyBag: [PenaltyBagHit]", output);
-            Assert.Equal(200, Game.GetLevelPenltyBonus());
+            Assert.Equal(200, Game.GetLevelPenaltyBonus());
         }
     }
 
@@ -200,15 +200,15 @@ public class LevelTests
         {
             session.Type("wait 1\n");
             Game.AddScore(100, Vector3.zero);
-            Assert.Equal(0, Game.GetReaminChakramsCount());
+            Assert.Equal(0, Game.GetRemainChakramsCount());
             Assert.Equal(100, Game.GetCalculatedLevelFinalScore());
             Game.AddScore(50, Vector3.zero);
             Game.AddBonusScore(50, Vector3.zero);
-            Assert.Equal(7, Game.GetReaminChakramsCount());
+            Assert.Equal(7, Game.GetRemainChakramsCount());
             Assert.Equal(150 + 50 + 7 * 200, Game.GetCalculatedLevelFinalScore());
-            Game.AddPnaltyBonus(250, Vector3.zero);
+            Game.AddPenaltyBonus(250, Vector3.zero);
             Assert.Equal(150 + 50 + 7 * 200 - 250, Game.GetCalculatedLevelFinalScore());
-            Game.AddPnaltyBonus(5000, Vector3.zero);
+            Game.AddPenaltyBonus(5000, Vector3.zero);
             Assert.Equal(0, Game.GetCalculatedLevelFinalScore());
         }
     }
