@@ -126,8 +126,8 @@ public class ImageSeriesCreator : MonoBehaviour
                     State.TargetObject = FindObjectsOfType<GameObject>();
                     State.Position = new Vector3[State.TargetObject.Length];
                     State.LocalPosition = new Vector3[State.TargetObject.Length];
-                    State.Rotatino = new Quaternion[State.TargetObject.Length];
-                    State.LocalRotatino = new Quaternion[State.TargetObject.Length];
+                    State.Rotation = new Quaternion[State.TargetObject.Length];
+                    State.LocalRotation = new Quaternion[State.TargetObject.Length];
                     State.Renderers = FindObjectsOfType<Renderer>();
                     State.RenderersState = new bool[State.Renderers.Length];
                     for (int i = 0; i < State.Renderers.Length; i++)
@@ -136,11 +136,11 @@ public class ImageSeriesCreator : MonoBehaviour
                     for (int i = 0; i < State.TargetObject.Length; i++)
                     {
                         State.Position[i] = State.TargetObject[i].transform.position;
-                        State.Rotatino[i] = State.TargetObject[i].transform.rotation;
+                        State.Rotation[i] = State.TargetObject[i].transform.rotation;
                         if (State.TargetObject[i].transform.parent != null)
                         {
                             State.LocalPosition[i] = State.TargetObject[i].transform.localPosition;
-                            State.LocalRotatino[i] = State.TargetObject[i].transform.localRotation;
+                            State.LocalRotation[i] = State.TargetObject[i].transform.localRotation;
                         }
                     }
 
@@ -170,12 +170,12 @@ public class ImageSeriesCreator : MonoBehaviour
                         if (Object.transform.parent == null)
                         {
                             Object.transform.position = frames[frameIndex].Position[Index];
-                            Object.transform.rotation = frames[frameIndex].Rotatino[Index];
+                            Object.transform.rotation = frames[frameIndex].Rotation[Index];
                         }
                         else
                         {
                             Object.transform.localPosition = frames[frameIndex].LocalPosition[Index];
-                            Object.transform.localRotation = frames[frameIndex].LocalRotatino[Index];
+                            Object.transform.localRotation = frames[frameIndex].LocalRotation[Index];
                         }
                     }
 
@@ -390,7 +390,7 @@ public class ImageSeriesCreator : MonoBehaviour
                 frames[i].texture = null;
                 frames[i].TargetObject = null;
                 frames[i].Position = null;
-                frames[i].Rotatino = null;
+                frames[i].Rotation = null;
                 frames[i] = null;
             }
     }
@@ -438,8 +438,8 @@ public class ImageSeriesCreator : MonoBehaviour
                 frames[FrameToStoreIndex].TargetObject = null;
                 frames[FrameToStoreIndex].LocalPosition = null;
                 frames[FrameToStoreIndex].Position = null;
-                frames[FrameToStoreIndex].Rotatino = null;
-                frames[FrameToStoreIndex].LocalRotatino = null;
+                frames[FrameToStoreIndex].Rotation = null;
+                frames[FrameToStoreIndex].LocalRotation = null;
                 frames[FrameToStoreIndex] = null;
             }
 
@@ -455,9 +455,9 @@ class FrameData
     public byte[] data;
     public Texture2D texture;
     public GameObject[] TargetObject;
-    public Quaternion[] Rotatino;
+    public Quaternion[] Rotation;
     public Vector3[] Position;
-    public Quaternion[] LocalRotatino;
+    public Quaternion[] LocalRotation;
     public Vector3[] LocalPosition;
     public bool[] RenderersState;
     public Renderer[] Renderers;

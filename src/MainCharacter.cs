@@ -7,7 +7,7 @@ public class MainCharacter : MonoBehaviour
 
     public static float MinValue = 0.06f;
     public static int SamplesFrequency = 24000;
-    public static int MinHeighSamplesCount = 5;
+    public static int MinHighSamplesCount = 5;
     public static int RecordingInterval = 60;
     public static int MicInterval = 20;
     public string StartAppDeveloperId;
@@ -29,7 +29,7 @@ public class MainCharacter : MonoBehaviour
 
     bool EnableUpdate = false;
 
-    private float PauseLibSyncInterval = 1;
+    private float PauseLipSyncInterval = 1;
 
 
     private string Standing = "standing";
@@ -40,7 +40,7 @@ public class MainCharacter : MonoBehaviour
 
     private int bufferSize;
     private int numBuffers;
-    private static AudioSource Speacker;
+    private static AudioSource Speaker;
 
 
 
@@ -118,16 +118,16 @@ public class MainCharacter : MonoBehaviour
         StartCoroutine("ShowAdsCoroutine");
         EnableUpdate = true;
     }
-    private bool RecievedInput =false;
+    private bool ReceivedInput =false;
     private float ActiveTimer = 0;
 
     private Animator anim;
 
-    private int MiState = 0;
+    private int MinState = 0;
     private int MaxState = 0;
 
-    private float StateChanginTimer = 0;
-    private float StateChanginInterval = 0;
+    private float StateChangingTimer = 0;
+    private float StateChangingInterval = 0;
     private float StandingTimer=0;
     private bool IsAnimSelected = false;
 
@@ -154,7 +154,7 @@ public class MainCharacter : MonoBehaviour
     }
     void Start()
     {
-        Speacker = audio;
+        Speaker = audio;
         Screen.sleepTimeout = SleepTimeout.NeverSleep;
         AdSystem.InitializeAdds( StartAppApplicationId , StartAppDeveloperId );
 
@@ -264,7 +264,7 @@ public class MainCharacter : MonoBehaviour
                     Microphone.End(Mic);
                 }
 
-                yield return new WaitForSeconds(PauseLibSyncInterval);
+                yield return new WaitForSeconds(PauseLipSyncInterval);
                 if (CanRecord())
                 {
                     this.StartMicRecording();
@@ -316,7 +316,7 @@ public class MainCharacter : MonoBehaviour
             
            
             
-            if (Counts < MinHeighSamplesCount)
+            if (Counts < MinHighSamplesCount)
             {
                 if (this.HighRecordedSoundInterval > AcceptedRecordedSound)
                 {
@@ -347,7 +347,7 @@ public class MainCharacter : MonoBehaviour
                     }
                     audio.Play();
                     int lipindex = 0;
-                    float LipsEllapsedInerval = 0;
+                    float LipsElapsedInterval = 0;
                     yield return new WaitForSeconds(delay);
                     if (audio.clip == null)
                     {
@@ -383,7 +383,7 @@ public class MainCharacter : MonoBehaviour
                                 SignalAverage *= 6;
                             }
                             lipsSamples = null;
-                            LipsEllapsedInerval += LipSyncInterval ;
+                            LipsElapsedInterval += LipSyncInterval ;
                             float max = 0.96f;
                             anim.SetFloat(Signal, SignalAverage >= max ? max : SignalAverage);
                             yield return new WaitForSeconds(LipSyncInterval);
@@ -393,16 +393,16 @@ public class MainCharacter : MonoBehaviour
                                 break;
                             }
 
-                            float PlayingInerval = this.HighRecordedSoundInterval;
+                            float PlayingInterval = this.HighRecordedSoundInterval;
                             if (audio.pitch > 1)
                             {
-                                PlayingInerval = this.HighRecordedSoundInterval * (0.5f * audio.pitch )/2 + GetTrimDelay();
+                                PlayingInterval = this.HighRecordedSoundInterval * (0.5f * audio.pitch )/2 + GetTrimDelay();
                             }
                             else
                             {
-                                PlayingInerval = this.HighRecordedSoundInterval / (audio.pitch) + GetTrimDelay();
+                                PlayingInterval = this.HighRecordedSoundInterval / (audio.pitch) + GetTrimDelay();
                             }
-                            if (LipsEllapsedInerval >= PlayingInerval)
+                            if (LipsElapsedInterval >= PlayingInterval)
                             {
                                 StartLipSync = false;
                                 anim.SetInteger(State, 0);
@@ -500,7 +500,7 @@ public class MainCharacter : MonoBehaviour
         if (ActiveTimer >= ActiveInterval)
         {
             ActiveTimer = 0;
-            if (RecievedInput)
+            if (ReceivedInput)
             {
                 UserActive = true;
             }
@@ -508,7 +508,7 @@ public class MainCharacter : MonoBehaviour
             {
                 UserActive = false;
             }
-            RecievedInput = false;
+            ReceivedInput = false;
         }
     }
 
@@ -525,11 +525,11 @@ public class MainCharacter : MonoBehaviour
             float NewEye = UnityEngine.Random.Range(0f, 1f);
             float Timer = 0;
             float InterpInterval = 0.02f;
-            float ChangeInterpInveral = 3f;
-            while(Timer <= ChangeInterpInveral)
+            float ChangeInterpInterval = 3f;
+            while(Timer <= ChangeInterpInterval)
             {
                 Timer += InterpInterval;
-                float NewValue = previous + Timer/ChangeInterpInveral * (NewEye - previous);
+                float NewValue = previous + Timer/ChangeInterpInterval * (NewEye - previous);
                 yield return new WaitForSeconds(InterpInterval);
                 anim.SetFloat(Eye, NewValue);
             }
@@ -595,7 +595,7 @@ public class MainCharacter : MonoBehaviour
                 IsIdleAnimationRunning = false;
                 IsAnimRunning = true;
                 anim.SetInteger(State, 0); 
-                StateChanginInterval = 2;
+                StateChangingInterval = 2;
                 return true;
             }
             else
@@ -638,23 +638,23 @@ public class MainCharacter : MonoBehaviour
         {
             if (Hit.transform.name == LeftLeg)
             {
-                RecievedInput = true;
+                ReceivedInput = true;
                 if (!IsAnimRunning)
                 {
                     IsAnimRunning = true;
-                     MiState = 7;
+                     MinState = 7;
                         MaxState = 9;
-                        StateChanginTimer = 0;
-                        StateChanginInterval = 1.17f;
+                        StateChangingTimer = 0;
+                        StateChangingInterval = 1.17f;
                         ClicksCounter++;
                         int i = UnityEngine.Random.Range(7, 9);
                         if(i == 7)
                         {
-                            StateChanginInterval = Index7Interval;
+                            StateChangingInterval = Index7Interval;
                         }
                         else
                         {
-                            StateChanginInterval = Index8Interval;
+                            StateChangingInterval = Index8Interval;
                         }
                         StopRecordingCoroutine();
                         anim.SetInteger(State, i);
@@ -671,22 +671,22 @@ public class MainCharacter : MonoBehaviour
             }
             else if (Hit.transform.name == RightLeg)
             {
-                RecievedInput = true;
+                ReceivedInput = true;
                 if (!IsAnimRunning)
                 {
-                    MiState = 5;
+                    MinState = 5;
                     MaxState = 7;
-                    StateChanginTimer = 0;
+                    StateChangingTimer = 0;
                     IsAnimRunning = true;
                     ClicksCounter++;
                     int i = UnityEngine.Random.Range(5, 7);
                     if (i == 5)
                     {
-                        StateChanginInterval = Index5Interval;
+                        StateChangingInterval = Index5Interval;
                     }
                     else
                     {
-                        StateChanginInterval = Index6Interval;
+                        StateChangingInterval = Index6Interval;
                     }
                     StopRecordingCoroutine();
                     
@@ -706,12 +706,12 @@ public class MainCharacter : MonoBehaviour
                 {
                     StopRecordingCoroutine();
                     IsAnimRunning = true;
-                    RecievedInput = true;
-                    MiState = 9;
+                    ReceivedInput = true;
+                    MinState = 9;
                     MaxState = 11;
 
-                    StateChanginInterval = HeadIndexInterval;
-                    StateChanginTimer = 0;
+                    StateChangingInterval = HeadIndexInterval;
+                    StateChangingTimer = 0;
                     anim.SetInteger(State, UnityEngine.Random.Range(9, 11));
                 }
                 
@@ -720,13 +720,13 @@ public class MainCharacter : MonoBehaviour
             {
                 if (!IsAnimRunning)
                 {
-                    MiState = 11;
+                    MinState = 11;
                     MaxState = 11;
 
-                    StateChanginInterval = IndexFallInterval;
-                    StateChanginTimer = 0;
+                    StateChangingInterval = IndexFallInterval;
+                    StateChangingTimer = 0;
                     IsAnimRunning = true;
-                    RecievedInput = true;
+                    ReceivedInput = true;
                     IsFalling = true;
                     anim.SetInteger(State, 11);
                 }
@@ -744,8 +744,8 @@ public class MainCharacter : MonoBehaviour
         ProcessDoubleClick();
         if (IsAnimRunning)
         {
-            StateChanginTimer += Time.deltaTime;
-            if (StateChanginTimer >= StateChanginInterval)
+            StateChangingTimer += Time.deltaTime;
+            if (StateChangingTimer >= StateChangingInterval)
             {
                 IsAnimRunning = false;
                 IsFalling = false;
@@ -785,11 +785,11 @@ public class MainCharacter : MonoBehaviour
                 ClicksCounter = 0;
                 if (!anim.GetCurrentAnimatorStateInfo(0).IsName("jump"))
                 {
-                    MiState = 12;
+                    MinState = 12;
                     MaxState = 12;
 
-                    StateChanginInterval = IndexJumpInterval;
-                    StateChanginTimer = 0;
+                    StateChangingInterval = IndexJumpInterval;
+                    StateChangingTimer = 0;
                     anim.SetInteger(State, 12);
                     this.StartJumping = true;
                 }
@@ -812,10 +812,10 @@ public class MainCharacter : MonoBehaviour
         if (AverageDelta <= -MinAverageDistance)
         {
             
-            MiState = 9;
+            MinState = 9;
             MaxState = 11;
-            StateChanginInterval = IndexSlapInterval;
-            StateChanginTimer = 0;
+            StateChangingInterval = IndexSlapInterval;
+            StateChangingTimer = 0;
             if (!anim.GetCurrentAnimatorStateInfo(0).IsName("SlapLeft"))
             {
                 IsAnimRunning = true;
@@ -825,10 +825,10 @@ public class MainCharacter : MonoBehaviour
         }
         else if(AverageDelta >= MinAverageDistance)
         {
-            MiState = 9;
+            MinState = 9;
             MaxState = 11;
-            StateChanginInterval = IndexSlapInterval;
-            StateChanginTimer = 0;
+            StateChangingInterval = IndexSlapInterval;
+            StateChangingTimer = 0;
             if (!anim.GetCurrentAnimatorStateInfo(0).IsName("SlapRight"))
             {
                 IsAnimRunning = true;
@@ -902,7 +902,7 @@ public class MainCharacter : MonoBehaviour
         RayekAudioSource.Play();
     }
 
-    public void DisableLipSyn()
+    public void DisableLipSync()
     {
         audio.Stop();
         this.StartAudio.Stop();
@@ -925,7 +925,7 @@ public class MainCharacter : MonoBehaviour
     private int TotalRecordedSoundSamples;
     private int sIndex;
 
-    private bool IsRecodringState = false;
+    private bool IsRecordingState = false;
     private bool StartRecordingAudio = false;
     private void OnGUItemp()
     {
@@ -938,7 +938,7 @@ public class MainCharacter : MonoBehaviour
             IsDisableLipSync = false;
             anim.enabled = true;
             ImageSeriesCreator.StartStateFramesRecording();
-            IsRecodringState = true;
+            IsRecordingState = true;
         }
 
         
@@ -969,7 +969,7 @@ public class MainCharacter : MonoBehaviour
             IsDisableLipSync = false;
             anim.enabled = true;
             ImageSeriesCreator.CancelRecording();
-            IsRecodringState = false;
+            IsRecordingState = false;
         }
         if (IsDisableLipSync)
         {
@@ -982,12 +982,12 @@ public class MainCharacter : MonoBehaviour
         IsDisableLipSync = true;
         Microphone.End(Mic);
     }
-    private void SetVisible(GameObject Target, bool visile)
+    private void SetVisible(GameObject Target, bool visible)
     {
-        Renderer[] Renderes = Target.GetComponentsInChildren<Renderer>();
-        foreach (Renderer it in Renderes)
+        Renderer[] Renderers = Target.GetComponentsInChildren<Renderer>();
+        foreach (Renderer it in Renderers)
         {
-            it.enabled = visile;
+            it.enabled = visible;
         }
     }
     void ProcessRecordingTap()
@@ -1016,7 +1016,7 @@ public class MainCharacter : MonoBehaviour
     }
     public static float GetPitch()
     {
-        return MainCharacter.Speacker.pitch;
+        return MainCharacter.Speaker.pitch;
     }
 
 }

@@ -63,7 +63,7 @@ public class RecordingButtons : MonoBehaviour {
 				
 	public GameObject Loading;
 
-	bool IsVideoEncodedSuccessfuly;
+	bool IsVideoEncodedSuccessfully;
 	float Timer ;
 	bool TimeOutEffectDone;
 	float ExpectedEncoderTimer;
@@ -109,7 +109,7 @@ public class RecordingButtons : MonoBehaviour {
 		}
 	
 	}
-	string StartTheStartPrevewCoroutine="StartTheStatePreview";
+	string StartTheStatePreviewCoroutine="StartTheStatePreview";
 
 	bool RecordButtonEnable=true;
 
@@ -141,7 +141,7 @@ public class RecordingButtons : MonoBehaviour {
 		
 		Loading.SetActive(true);
 
-		Character.DisableLipSyn();
+		Character.DisableLipSync();
 		Birds.audio.Stop();
 		EnableAnimations(false);
 
@@ -196,7 +196,7 @@ public class RecordingButtons : MonoBehaviour {
 
 
 
-							StartCoroutine(StartTheStartPrevewCoroutine);
+							StartCoroutine(StartTheStatePreviewCoroutine);
 							
 						}
 					}
@@ -215,7 +215,7 @@ public class RecordingButtons : MonoBehaviour {
 					
 					// Play does nothing until CheckEncodingStatus has reported a successful
 					// encode.
-					if(IsVideoEncodedSuccessfuly)
+					if(IsVideoEncodedSuccessfully)
 					{
 						
 						
@@ -249,7 +249,7 @@ public class RecordingButtons : MonoBehaviour {
 
 		UpdateVideoMakingProgress();
 
-		UpdateTimeOuText();
+		UpdateTimeOutText();
 
 		CheckEncodingStatus();
 
@@ -258,7 +258,7 @@ public class RecordingButtons : MonoBehaviour {
 	public void StartSharing()
 	{		
 		// VideoPath is the path that ImageSeriesCreator.MakeVideo returned in StartMakeVideo.
-		if(IsVideoEncodedSuccessfuly)
+		if(IsVideoEncodedSuccessfully)
 		{
 			ImageSeriesCreator.SetInformation();
 
@@ -286,7 +286,7 @@ public class RecordingButtons : MonoBehaviour {
 				
 				anim.SetInteger (State, 4);
 				
-				IsVideoEncodedSuccessfuly=true;
+				IsVideoEncodedSuccessfully=true;
 			}
 			else
 			{
@@ -295,7 +295,7 @@ public class RecordingButtons : MonoBehaviour {
 				ErrorMessage.gameObject.SetActive(true);
 				ErrorMessage.text="Faild check storage";
 				
-				IsVideoEncodedSuccessfuly=false;
+				IsVideoEncodedSuccessfully=false;
 			}
 
 			RecordingCameraRef.enabled=false;
@@ -308,7 +308,7 @@ public class RecordingButtons : MonoBehaviour {
 		}
 	}	
 				
-	void UpdateTimeOuText()
+	void UpdateTimeOutText()
 	{
 		
 		if (IsStateRecording && !TimeOutEffectDone) {
@@ -447,7 +447,7 @@ public class RecordingButtons : MonoBehaviour {
 	{
 		if(!RecordButtonEnable)
 		{
-			StopCoroutine(StartTheStartPrevewCoroutine);
+			StopCoroutine(StartTheStatePreviewCoroutine);
 			
 			TimeOutEffectDone = false;
 
@@ -459,7 +459,7 @@ public class RecordingButtons : MonoBehaviour {
 			
 			ImageSeriesCreator.CancelRecording();
 			
-			IsVideoEncodedSuccessfuly=false;
+			IsVideoEncodedSuccessfully=false;
 			IsEncoderStarted=false;
 			TimeOut.gameObject.SetActive(false);
 
@@ -489,7 +489,7 @@ public class RecordingButtons : MonoBehaviour {
 
 			Birds.audio.Stop();
 			
-			SetVisiblity(Birds,false);
+			SetVisibility(Birds,false);
 			
 			return true;
 		}
@@ -510,7 +510,7 @@ public class RecordingButtons : MonoBehaviour {
 			
 			EnableAnimations(false);
 			
-			Character.DisableLipSyn();
+			Character.DisableLipSync();
 
 			VideoPath=ImageSeriesCreator.MakeVideo();
 
@@ -556,7 +556,7 @@ public class RecordingButtons : MonoBehaviour {
 			
 			EnableAnimations(false);
 			
-			Character.DisableLipSyn();
+			Character.DisableLipSync();
 
 			ImageSeriesCreator.StartFramesPreview();
 
@@ -566,7 +566,7 @@ public class RecordingButtons : MonoBehaviour {
 
 			Birds.audio.Stop();
 			
-			SetVisiblity(Birds,false);
+			SetVisibility(Birds,false);
 		}
 		
 	}
@@ -585,7 +585,7 @@ public class RecordingButtons : MonoBehaviour {
 	/// Hides a whole hierarchy by toggling every child renderer, while its objects and scripts stay
 	/// active.
 	/// </summary>
-	void SetVisiblity(GameObject Target,bool Enable)
+	void SetVisibility(GameObject Target,bool Enable)
 	{	
 		foreach(Renderer r in Target.GetComponentsInChildren<Renderer>())
 			r.enabled=Enable;
